@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class AssetBundleManifestFile {
+	public string name;
+	public string crc;
+	public List<string> assetNames = new List<string>();
+}

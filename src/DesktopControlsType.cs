@@ -1,0 +1,10 @@
+/*
+ * Chooses whether desktop play uses the keyboard or a gamepad.
+ */
+using UnityEngine;
+
+public enum DesktopControlsType
+{
+	KEYBOARD,
+	GAMEPAD
+}

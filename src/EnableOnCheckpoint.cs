@@ -1,0 +1,14 @@
+using UnityEngine;
+[System.Serializable]
+public class EnableOnCheckpoint : MonoBehaviour
+{
+	public CheckPoint checkpoint;
+	void Start () 
+	{
+		if(checkpoint != null) checkpoint.RegisterGameObject(gameObject);
+	}
+	void OnCheckPointValidation(CheckPoint chk)
+	{
+		gameObject.SetActive( false );
+	}
+}

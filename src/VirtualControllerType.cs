@@ -1,0 +1,11 @@
+/*
+ * Chooses the on-screen controller style: a joystick or a two-step control.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum VirtualControllerType
+{
+	JOYSTICK,
+	TWOSTEPCONTROL,
+}
