@@ -67,7 +67,7 @@ public class Combat : GameState
 
 	private void onQueueComplete ()
 	{
-		if (game.currentArea != null && game.currentArea.type == Area.AreaType.ENCOUNTER)
+		if (game.currentArea != null && game.currentArea.type == EventArea.EventAreaTypes.COMBAT)
 			game.currentArea.combatQueue = null;
 
 		if (onCombatComplete != null)

@@ -613,7 +613,7 @@ public class GameController: MonoBehaviour {
 
 		currentArea = area;
 	
-		if (area.type == EventAreaType.Combat)
+		if (area.type == EventArea.EventAreaTypes.COMBAT)
 		{
 			Combat.nextCombatQueue = currentArea.combatQueue;
 			inCombatArea = true;
@@ -913,7 +913,7 @@ public class GameController: MonoBehaviour {
 				{
 					float absoluteAxisY = Math.Abs(currentAxis.y);
 					AnimationCurve axiscurve = joystickTurn;
-					float allowedTurnRatio = virtualControl == VirtualControllerType.Joystick ? axiscurve.Evaluate(absoluteAxisY) : Mathf.Lerp(0, axiscurve.Evaluate(absoluteAxisY), curveTime);
+					float allowedTurnRatio = virtualControl == VirtualControllerType.JOYSTICK ? axiscurve.Evaluate(absoluteAxisY) : Mathf.Lerp(0, axiscurve.Evaluate(absoluteAxisY), curveTime);
 					if (currentHeroRotation > allowedTurnRatio)
 					{
 						if (heroRigidBody.velocity.sqrMagnitude <= 0.01f)

@@ -21,7 +21,7 @@ public class GameEventCheckpoint : CheckPoint {
 		currentState = game.state;
 
 		// Handling delegates
-		if(onGameEvent == GameEvent.GAME_START){
+		if(onGameEvent == GameEvent.GAME_STARTED){
 			game.onGameStarted += onGameStart;
 		}else if(onGameEvent == GameEvent.GAME_OVER){
 			game.onGameOver += onGameOver;

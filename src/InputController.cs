@@ -559,7 +559,7 @@ public class InputController : MonoBehaviour
             StartCoroutine(tws.coroutine = SingleSwipeAnalyzer(tws));
         }
 
-        if (GameController.current.virtualControl == VirtualControlType.NONE)
+        if (GameController.current.virtualControl == VirtualControllerType.NONE)
         {
             foreach (AxisAction aAction in axesActions)
             {

@@ -11,8 +11,8 @@ using UnityEngine;
 public class LangConfig : MonoBehaviour
 {
     [HideInInspector]
-    public ScriptableObject currentAudioClipData;    [HideInInspector]
-    public ScriptableObject currentFloatData;
+    public ExternAudioClipData currentAudioClipData;    [HideInInspector]
+    public ExternFloatData currentFloatData;
 
     [HideInInspector]
     [SerializeField]

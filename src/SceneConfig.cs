@@ -214,12 +214,12 @@ public class SceneConfig : MonoBehaviour {
         game.UpdateLifeCounter(false);
             
         // A cinematic start does not call StartState; it relies on components on this object that
-        // answer OnCheckpointEnd and StartCinematic. DontRequireReceiver keeps the message quiet
+        // answer OnCheckPointEnd and StartCinematic. DontRequireReceiver keeps the message quiet
         // when none exist.
         if (startingGameState == GameStates.Cinematic)
         {
             // ... we start at checkpoint ...
-            gameObject.SendMessage("OnCheckpointEnd", SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("OnCheckPointEnd", SendMessageOptions.DontRequireReceiver);
 
             // ... play a cinematic ...
             gameObject.SendMessage("StartCinematic", SendMessageOptions.DontRequireReceiver);

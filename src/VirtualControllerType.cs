@@ -8,4 +8,5 @@ public enum VirtualControllerType
 {
 	JOYSTICK,
 	TWOSTEPCONTROL,
+	NONE,
 }
