@@ -26,3 +26,14 @@ class JoystickValueSorter : IComparer
         return ((JoystickValue)a).minThreshold < ((JoystickValue)b).minThreshold ? 1 : -1;
     }
 }
+
+[System.Serializable]
+public class StepSounds
+{
+    public List<StepSoundCategory> categories = new List<StepSoundCategory>();
+
+    public StepSoundCategory GetByPalier(int palier)
+    {
+        return categories.Find(c => c.palier == palier);
+    }
+}

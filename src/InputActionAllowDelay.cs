@@ -1,0 +1,7 @@
+/*
+ * Element of GameController's serialized inputActionAllowDelay list; nothing reads its content.
+ */
+[System.Serializable]
+public class InputActionAllowDelay
+{
+}

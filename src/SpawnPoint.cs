@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SpawnPoint : MonoBehaviour
+{
+	public static SpawnPoint current;
+
+	void Awake()
+	{
+		current = this;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WayPoint : MonoBehaviour
+{
+	[System.NonSerialized] public WayPointItem wpi;
+}

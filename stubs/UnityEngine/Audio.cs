@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine: the audio device (AudioSource, AudioClip, AudioListener, mixers); every sound that starts is recorded and printed.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+	public sealed class AudioClip : Object
+	{
+		public float length { get; private set; }
+		public int samples { get; private set; }
+		public int channels { get; private set; }
+		public int frequency { get; private set; }
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+
+		internal static AudioClip Make(string name, float seconds) => Create(name, (int)Math.Round(seconds * 44100), 1, 44100, false);
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume = 1;
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1, panStereo, spatialBlend, spread, minDistance = 1, maxDistance = 500, dopplerLevel = 1, reverbZoneMix = 1;
+		public bool mute, loop, bypassEffects, bypassListenerEffects, bypassReverbZones, playOnAwake = true;
+		public AudioMixerGroup outputAudioMixerGroup;
+		[NonSerialized] AudioClip playing;
+		[NonSerialized] float playStart, oneShotEnd = float.MinValue;
+
+		static float Now => Time.realtimeSinceStartup;
+		float Speed => Math.Max(0.01f, Math.Abs(pitch));
+
+		public bool isPlaying => playing != null && (loop || Now < playStart + playing.length / Speed) || Now < oneShotEnd;
+
+		void OnEnable()
+		{
+			if (playOnAwake && clip != null) Play();
+		}
+
+		public void Play()
+		{
+			if (clip == null) return;
+			playing = clip;
+			playStart = Now;
+			Record(clip, volume);
+		}
+
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
+
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			if (clip == null) return;
+			oneShotEnd = Math.Max(oneShotEnd, Now + clip.length / Speed);
+			Record(clip, volume * volumeScale);
+		}
+
+		public void Stop() { playing = null; oneShotEnd = float.MinValue; }
+
+		void Record(AudioClip c, float vol) => Host.RecordSound(gameObject != null ? gameObject.name : name, c.name, vol, mute);
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, AudioMixerSnapshot> snapshots = new Dictionary<string, AudioMixerSnapshot>();
+
+		public AudioMixer(string name = "Mixer") { this.name = name; }
+
+		public bool SetFloat(string name, float value) { floats[name] = value; return true; }
+		public bool GetFloat(string name, out float value) => floats.TryGetValue(name, out value);
+		public bool ClearFloat(string name) => floats.Remove(name);
+
+		public AudioMixerSnapshot FindSnapshot(string name)
+		{
+			if (!snapshots.TryGetValue(name, out AudioMixerSnapshot s))
+				snapshots[name] = s = new AudioMixerSnapshot { name = name, audioMixer = this };
+			return s;
+		}
+	}
+
+	public class AudioMixerGroup : Object
+	{
+		public AudioMixer audioMixer;
+		public AudioMixerGroup(AudioMixer mixer, string name) { audioMixer = mixer; this.name = name; }
+	}
+
+	public class AudioMixerSnapshot : Object
+	{
+		public AudioMixer audioMixer;
+		public static AudioMixerSnapshot Active;
+
+		public void TransitionTo(float timeToReach)
+		{
+			Active = this;
+			Console.WriteLine("[mixer] snapshot " + name);
+		}
+	}
+}
