@@ -234,13 +234,13 @@ public static class Scenes
 	}
 
 	// ---- the playable level ----
-	public static readonly string[] levelSfx = { "step_grass_1:steps:GRASS", "step_grass_2:steps:GRASS", "step_stone_1:steps:STONE",
+	static readonly string[] levelSfx = { "step_grass_1:steps:GRASS", "step_grass_2:steps:GRASS", "step_stone_1:steps:STONE",
 		"step_stone_2:steps:STONE", "run_grass_1:steps_run:GRASS", "run_stone_1:steps_run:STONE", "sword_draw", "sword_back", "blake_shield",
 		"blake_shieldOff", "blake_pushback", "blake_pushback_hit", "sword_swing_left", "sword_swing_right", "sword_swing_front",
 		"sword_swing_rear", "blake_hit", "blake_hurt", "heartbeat", "breath_hard", "breath_medium", "breath_soft", "jingle_go", "birds",
 		"bandit_intro", "bandit_watchful", "bandit_arm", "bandit_attack", "bandit_pushback", "bandit_protected", "bandit_riposte",
 		"bandit_hurt", "bandit_death", "bandit_hit", "louise_step_1:louise_steps", "louise_step_2:louise_steps" };
-	public static readonly string[] levelSpeech = new[] { "louise_go", "louise_call", "louise_follow", "louise_wait", "M_VIES_RESTE_M_1", "M_VIES_PROCHAINE_M_1", "M_VIES_24H_M_1",
+	static readonly string[] levelSpeech = new[] { "louise_go", "louise_call", "louise_follow", "louise_wait", "M_VIES_RESTE_M_1", "M_VIES_PROCHAINE_M_1", "M_VIES_24H_M_1",
 		"M_VIES_20MIN_M_1", "M_VIES_15MIN_M_1", "M_VIES_10MIN_M_1", "M_VIES_5MIN_M_1", "M_VIES_1MIN_M_1" }
 		.Concat(Enumerable.Range(0, 27).Select(i => "M_VIES_COMPTE_M_" + i.ToString("D2"))).ToArray();
 

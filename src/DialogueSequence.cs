@@ -107,7 +107,7 @@ public class DialogueSequence : MonoBehaviour
 
     void OnDestroy()
     {
-        if (louiseCanTalk && !isDone && Louise.current)
+        if (!louiseCanTalk && !isDone && Louise.current)
         {
             Louise.current.stateLock--;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application (paths and language from the host, Quit, frame settings).
+// Stand-in for the Unity engine: Application (paths, language and platform from the host, Quit, frame settings).
 namespace UnityEngine
 {
 	public sealed class Application
@@ -6,6 +6,7 @@ namespace UnityEngine
 		public static string persistentDataPath => Host.PersistentDataPath;
 		public static string streamingAssetsPath => Host.StreamingAssetsPath;
 		public static SystemLanguage systemLanguage => Host.SystemLanguage;
+		public static RuntimePlatform platform => Host.Platform;
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static void OpenURL(string url) { Host.OpenUrl(url); }

@@ -85,10 +85,8 @@ namespace UnityEngine
 
 		static bool Live(Collider c) { return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy; }
 
-		static bool Overlap(Collider a, Vector3 da, Collider b, Vector3 db)
+		static bool Overlap(bool sa, Vector3 ca, Vector3 ha, bool sb, Vector3 cb, Vector3 hb)
 		{
-			bool sa = a.Shape(out Vector3 ca, out Vector3 ha), sb = b.Shape(out Vector3 cb, out Vector3 hb);
-			ca = ca + da; cb = cb + db;
 			if (sa && sb) return (ca - cb).sqrMagnitude <= (ha.x + hb.x) * (ha.x + hb.x);
 			if (!sa && !sb) return Math.Abs(ca.x - cb.x) <= ha.x + hb.x && Math.Abs(ca.y - cb.y) <= ha.y + hb.y && Math.Abs(ca.z - cb.z) <= ha.z + hb.z;
 			if (sa) { (ca, cb) = (cb, ca); (ha, hb) = (hb, ha); }
@@ -122,20 +120,26 @@ namespace UnityEngine
 				if (w.sqrMagnitude > 0f) t.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w) * t.rotation;
 			}
 			var live = colliders.Where(Live).ToArray();
+			int n = live.Length;
+			var rbs = new Rigidbody[n];
+			var sphere = new bool[n];
+			var center = new Vector3[n];
+			var half = new Vector3[n];
+			for (int i = 0; i < n; i++) { rbs[i] = live[i].attachedRigidbody; sphere[i] = live[i].Shape(out center[i], out half[i]); }
 			var now = new Dictionary<(Collider, Collider), bool>();
-			for (int i = 0; i < live.Length; i++)
-				for (int j = i + 1; j < live.Length; j++)
+			for (int i = 0; i < n; i++)
+				for (int j = i + 1; j < n; j++)
 				{
-					Collider a = live[i], b = live[j];
-					Rigidbody ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
+					Rigidbody ra = rbs[i], rbb = rbs[j];
 					if ((ra == null && rbb == null) || ra == rbb) continue;
-					Vector3 ma = ra != null ? ra.lastMove : Vector3.zero, mb = rbb != null ? rbb.lastMove : Vector3.zero;
-					if (!Overlap(a, Vector3.zero, b, Vector3.zero)) continue;
+					if (!Overlap(sphere[i], center[i], half[i], sphere[j], center[j], half[j])) continue;
+					Collider a = live[i], b = live[j];
 					bool trigger = a.isTrigger || b.isTrigger;
-					if (!trigger && !Overlap(a, ma * -1f, b, mb * -1f))
+					Vector3 ma = ra != null ? ra.lastMove : Vector3.zero, mb = rbb != null ? rbb.lastMove : Vector3.zero;
+					if (!trigger && !Overlap(sphere[i], center[i] - ma, half[i], sphere[j], center[j] - mb, half[j]))
 					{
-						if (ra != null) ra.transform.position = ra.transform.position - ma;
-						if (rbb != null) rbb.transform.position = rbb.transform.position - mb;
+						if (ra != null) { ra.transform.position = ra.transform.position - ma; ra.lastMove = Vector3.zero; }
+						if (rbb != null) { rbb.transform.position = rbb.transform.position - mb; rbb.lastMove = Vector3.zero; }
 					}
 					now[(a, b)] = trigger;
 				}
