@@ -109,9 +109,7 @@ namespace UnityEngine
 			BeginFrameDevices();
 			Broadcast("Update");
 			RunCoroutines(false);
-			Broadcast("FixedUpdate");
 			PhysicsStep();
-			Broadcast("LateUpdate");
 			Broadcast("OnGUI");
 			RunCoroutines(true);
 			foreach (var (obj, at) in timedDestroys.Where(d => d.at <= Time.time).ToArray())
