@@ -402,7 +402,7 @@ public class MainMenu : MonoBehaviour {
 		menuChildNode.onValidate = delegate(TreeNode node) {
 			game.gameData.notification = !game.gameData.notification;
 			game.gameData.WritePlayerPrefs();
-			if (!game.gameData.vibration) {
+			if (!game.gameData.notification) {
 				soundSequencer.AddPlay(PlaySoundCoroutine("notifOn", false, -0.3f));
 			} else {
 				soundSequencer.AddPlay(PlaySoundCoroutine("notifOff", false, -0.3f));
