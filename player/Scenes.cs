@@ -10,7 +10,7 @@ using UnityEngine.UI;
 // The scenes of the build list, built the way the Unity editor had them, and the LoginForm prefab.
 public static class Scenes
 {
-	public const string First = "Nav - Init", Menu = "Nav - Menu", Loader = "Nav - SceneLoader", Credits = "Nav - Credits", Level = "Level 1 - Forest";
+	public const string First = "Nav - Init", Menu = "Nav - Menu", Loader = "Nav - SceneLoader", Credits = "Nav - Credits", Level = "Level 1 - Forest", Level2 = "Level 2 - Clearing";
 
 	public static void Register(string dataDir)
 	{
@@ -22,6 +22,7 @@ public static class Scenes
 		Host.RegisterScene(Loader, BuildLoader);
 		Host.RegisterScene(Credits, BuildCredits);
 		Host.RegisterScene(Level, BuildLevel);
+		Host.RegisterScene(Level2, () => { BuildLevel(); GameObject.Find("SceneConfig").GetComponent<SceneConfig>().currentSceneIndex = 5; });
 		Host.RegisterPrefab("LoginForm", BuildLoginForm);
 	}
 
@@ -125,7 +126,7 @@ public static class Scenes
 		var gc = gcGo.AddComponent<GameController>();
 		var build = gcGo.AddComponent<BuildConfig>();
 		build.builds = new List<BuildDescriptor> { new BuildDescriptor { buildName = "desktop", scenes = new List<SceneDescriptor> {
-			Desc(0, First, 1), Desc(1, Menu, 4), Desc(2, Loader, -1), Desc(3, Credits, 1), Desc(4, Level, 1, true, "1") } } };
+			Desc(0, First, 1), Desc(1, Menu, 4), Desc(2, Loader, -1), Desc(3, Credits, 1), Desc(4, Level, 1, true, "1"), Desc(5, Level2, 1, true, "2") } } };
 		gc.buildConfigComponent = build;
 		gc.defaultGameOver = gcGo.AddComponent<GameOver>();
 		gc.joystickForwardSpeedConfig = new JoystickSteps { steps = new[] { Step(2, 0.8f, 2, 60), Step(1, 0.3f, 1, 45), Step(0, 0.1f, 0.5f, 30) } };
@@ -139,7 +140,7 @@ public static class Scenes
 		gc.swordSwipePool.trails = new[] { "Swipe1", "Swipe2" }.Select(n => Add<TrailRenderer>(n, gc.swordSwipePool.transform)).ToArray();
 		foreach (var t in gc.swordSwipePool.trails) t.gameObject.SetActive(false);
 		gc.trail = Add<TrailRenderer>("Trail", gcGo.transform);
-		gc.virtualControl = VirtualControllerType.JOYSTICK;
+		gc.virtualControl = VirtualControllerType.NONE;
 		var canvas = Add<Canvas>("Canvas", gcGo.transform).transform;
 		gc.clouds = Add<CloudUI>("Clouds", canvas);
 		gc.clouds.cloud1 = Add<RawImage>("Cloud1", gc.clouds.transform);

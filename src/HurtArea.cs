@@ -47,6 +47,7 @@ public class HurtArea : MonoBehaviour
 				{
 					GameOver.gameOverCause = areaName;
 					if(h.OnDeath !=null) h.OnDeath(gameOver);
+					active = false;
 					return;
 				}
 				

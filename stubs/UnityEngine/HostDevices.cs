@@ -56,6 +56,7 @@ namespace UnityEngine
 		public static void SetAxis(string name, float v) { Input.axisOverrides[name] = v; }
 		public static void ClearInput() { Input.Clear(); }
 		public static void SetTouches(params Touch[] touches) { Input.touches = touches ?? new Touch[0]; }
+		public static void SetJoysticks(params string[] names) { Input.joysticks = names; }
 
 		public static AudioClip MakeClip(string name, float seconds) => AudioClip.Make(name, seconds);
 
@@ -82,6 +83,7 @@ namespace UnityEngine
 		{
 			Input.Clear();
 			Input.touches = new Touch[0];
+			Input.joysticks = new string[0];
 			Sounds.Clear();
 			OpenedUrls.Clear();
 			GuiPresses.Clear();

@@ -32,7 +32,8 @@ namespace UnityEngine
 		public static bool simulateMouseWithTouches { get; set; }
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int index) => touches[index];
-		public static string[] GetJoystickNames() => new string[0];
+		internal static string[] joysticks = new string[0];
+		public static string[] GetJoystickNames() => joysticks;
 
 		static List<Axis> Axes
 		{

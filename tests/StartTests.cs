@@ -1,0 +1,81 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	// A later start: the warnings and the language choice were done on an earlier one.
+	static void StartAgainInFrench()
+	{
+		Play.Fresh();
+		PlayerPrefs.SetString("lang", "FR");
+		PlayerPrefs.SetInt("firstLoadDone", 1);
+		Host.LoadScene(Scenes.First);
+	}
+
+	[Fact]
+	public void FirstStartWarnsChoosesLanguageAndReachesTheMenu()
+	{
+		Play.Start();
+		Assert.True(Play.WaitFor("START_METTEZCASQUE_M_1_en", 5));
+		Play.Press("return");
+		Assert.True(Play.WaitFor("START_VOIXGAUCHE_M_1_en", 5));
+		Assert.Contains(Host.Sounds, s => s.clip == "START_VOIXGAUCHE_M_1_en" && s.source == "CheckInitConfigs");
+		Play.Press("return");
+		Assert.True(Play.WaitFor("langue_en", 5));
+		Play.Mark();
+		Play.Press("right");
+		Assert.True(Play.WaitFor("langue_fr", 5));
+		Play.Press("return");
+		Assert.True(Play.WaitFor("confirm_fr", 5));
+		Play.Mark();
+		Assert.True(Play.WaitFor("bienvenue", 30));
+		Assert.True(Play.Heard("present_fr"));
+		Assert.True(Play.Heard("chargement_fr"));
+		Assert.Equal(1, SceneConfig.current.currentSceneIndex);
+
+		// A second start with the same save skips the warnings and the language choice; return skips the slideshow.
+		Play.Start(Host.PersistentDataPath);
+		Play.Mark();
+		Assert.True(Play.WaitFor("bgm", 10));
+		Play.Press("return");
+		Assert.True(Play.WaitFor("bienvenue", 10));
+		Assert.DoesNotContain("START_", Play.Said);
+		Assert.DoesNotContain("langue", Play.Said);
+		Assert.DoesNotContain("present", Play.Said);
+		Assert.True(Play.Heard("chargement_fr"));
+	}
+
+	[Fact]
+	public void SceneChangeGoesThroughTheLoaderAndPlaysBundleClipsInTheChosenLanguage()
+	{
+		StartAgainInFrench();
+		Assert.True(Play.WaitFor("retourmenu2", 40));
+		Play.Mark();
+		GameController.current.LoadScene(Scenes.Level);
+		Assert.True(Host.RunUntil(() => SceneConfig.current != null && SceneConfig.current.currentSceneIndex == 4, 20));
+		Assert.Equal("loading_cue chargement_fr heartbeat_loop", Play.Said);
+		Host.Run(3);
+		Play.Mark();
+		Play.Press("space");
+		Assert.True(Play.WaitFor("louise_follow_fr", 3));
+		Play.Press("up", 2);
+		Assert.True(Play.Heard("step_grass"));
+	}
+
+	[Fact]
+	public void BundleUpdateKeepsUnchangedBundlesAndDropsOldVersionFolders()
+	{
+		string root = Path.Combine(Play.Fresh(), "bundles") + "/";
+		foreach (string f in new[] { "0.8/level1.commun", "0.9/level1.commun", "0.9/level1.en", "0.9/prologue.commun", "1.0/level1.en" })
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(root + f));
+			File.WriteAllText(root + f, f);
+		}
+		AssetBundleVersioning.ApplyAssetBundleDifference(root, "0.9", "1.0");
+		Assert.Equal(new[] { "1.0" }, Directory.GetDirectories(root).Select(Path.GetFileName));
+		Assert.Equal(new[] { "level1.commun", "level1.en" }, Directory.GetFiles(root + "1.0").Select(Path.GetFileName).OrderBy(n => n));
+		Assert.Equal("0.9/level1.commun", File.ReadAllText(root + "1.0/level1.commun"));
+		Assert.Equal("1.0/level1.en", File.ReadAllText(root + "1.0/level1.en"));
+	}
+}
