@@ -303,7 +303,7 @@ public class Runner : MonoBehaviour
 		
 		StartCoroutine(playRandomSoundsCoroutine = playRandomSounds());
 		
-		game.StopControl();
+		game.StopControl(false);
 		game.input.AttackAxesConfig();
 		
 		RunnerWaypoint currentWaypoint = obstacles[0];
