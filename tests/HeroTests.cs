@@ -12,7 +12,6 @@ public class HeroTests
 
 	static void ToLevel()
 	{
-		GameController.onSceneStarted = null; GameController.onNewState = null; // left by the last test's destroyed GameController
 		Play.ToLevel();
 	}
 

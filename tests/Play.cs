@@ -13,6 +13,8 @@ public static partial class Play
 	public static string Fresh(string saveDir = null)
 	{
 		Host.Reset();
+		GameController.onSceneStarted = null; // a new process has no handlers of earlier, destroyed controllers
+		GameController.onNewState = null;
 		Host.AudioOut = TextWriter.Null;
 		Host.PersistentDataPath = saveDir ?? Directory.CreateTempSubdirectory("game-save").FullName;
 		Scenes.Register(DataDir);

@@ -7,6 +7,8 @@ public class SaveTests
 	// First start (warnings, language) with a new save folder, or a later start with the given one; returns at the menu's first entry.
 	static string ToMenu(string dir = null)
 	{
+		GameController.onSceneStarted = null; // a fresh process has no handlers of earlier, destroyed controllers
+		GameController.onNewState = null;
 		Play.Start(dir);
 		for (int i = 0; dir == null && i < 6; i++)
 		{

@@ -1,0 +1,210 @@
+using System.IO;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	// A later start in English (warnings, language and menu instructions done before) up to the first menu entry.
+	static void ToMenu(bool bypassLangCheck = true)
+	{
+		Play.Fresh();
+		PlayerPrefs.SetString("lang", "EN");
+		PlayerPrefs.SetInt("firstLoadDone", 1);
+		PlayerPrefs.SetInt("menuPassed", 1);
+		Host.LoadScene(Scenes.First);
+		Assert.True(Host.RunUntil(() => GameObject.Find("ABLInit"), 30));
+		GameObject.Find("ABLInit").GetComponent<ABLInit>().bypassLangCheck = bypassLangCheck;
+		if (bypassLangCheck) Assert.True(Play.WaitFor("speech_nouveaujeu", 10));
+	}
+
+	// Moves right along the menu until the entry's name is spoken.
+	static void To(string clip)
+	{
+		for (int i = 0; i < 12 && !Play.Heard(clip); i++) { Play.Mark(); Play.Press("right"); Host.Run(1.5f); }
+		Assert.True(Play.Heard(clip));
+	}
+
+	static BackendServer Backend()
+	{
+		var server = new BackendServer(0, Path.Combine(Play.DataDir, "backend"));
+		server.Start();
+		Host.HostMap["backend.example"] = Host.HostMap["labs.example"] = "127.0.0.1:" + server.Port;
+		return server;
+	}
+
+	[Fact]
+	public void MainMenuSpeaksAndMovesWithTheKeys()
+	{
+		Play.Start();
+		for (int i = 0; i < 30 && !Play.Heard("bienvenue"); i++) { Play.Press("return"); Host.Run(1); }
+		Play.Mark();
+		Assert.True(Play.WaitFor("speech_nouveaujeu", 20));
+		Assert.Equal("instruction_selectionner instruction_retourner retourmenu retourmenu2 selection speech_menuprincipal speech_nouveaujeu", Play.Said);
+		Play.Mark();
+		Play.Press("right");
+		Play.Press("right");
+		Play.Press("left");
+		Host.Run(2);
+		Assert.Equal("gauche-droite langue gauche-droite speech_parametres droite-gauche langue", Play.Said);
+		Play.Press("right");
+		Play.Mark();
+		Play.Press("return");
+		Host.Run(2);
+		Assert.Equal("selection speech_volume", Play.Said);
+		Play.Mark();
+		Play.Press("space");
+		Host.Run(2);
+		Assert.Equal("speech_volume", Play.Said);
+		Play.Mark();
+		Play.Press("up");
+		Host.Run(2);
+		Assert.Equal("retour speech_parametres", Play.Said);
+	}
+
+	[Fact]
+	public void StoreRefusesTheUnpaidPurchaseAndReturnsToTheMenu()
+	{
+		ToMenu();
+		To("buy");
+		Play.Mark();
+		Play.Press("return");
+		Assert.True(Play.WaitFor("inappGold", 5));
+		Play.Press("right");
+		Assert.True(Play.WaitFor("inapp2", 5));
+		Play.Mark();
+		Play.Press("return");
+		Assert.True(Play.WaitFor("achatindisponible", 5));
+		Play.Mark();
+		Assert.True(Play.WaitFor("buy", 5));
+		Assert.Equal(0, GameData.instance.stats.boughtLives);
+		Play.Mark();
+		Play.Press("right");
+		Assert.True(Play.WaitFor("credits", 3));
+	}
+
+	[Fact]
+	public void PaidPurchaseAddsTheBoughtLivesAndRecordsTheSale()
+	{
+		ToMenu();
+		To("buy");
+		Play.Press("return");
+		Assert.True(Play.WaitFor("inappGold", 5));
+		var purchase = new GooglePurchase { productId = "com.velrania.ablindlegend.vies1" };
+		GoogleIABManager.purchaseSucceeded(purchase);
+		Host.Run(0.5f);
+		Assert.Equal(0, GameData.instance.stats.boughtLives);
+		Play.Mark();
+		GoogleIABManager.consumePurchaseSucceeded(purchase);
+		Assert.Equal(5, GameData.instance.stats.boughtLives);
+		Assert.True(Play.WaitFor("M_VIES_COMPTE_M_" + GameData.instance.stats.totalLives.ToString("D2"), 5));
+		Assert.Contains("inapp buy=EN_5_vies systemLang=English", UnityEngine.Analytics.Analytics.Events);
+		Assert.Contains("transaction com.velrania.ablindlegend.vies1 2.99 EUR", UnityEngine.Analytics.Analytics.Events);
+	}
+
+	[Theory]
+	[InlineData("player@example.com", "inscriptionvalide", "check player@example.com")]
+	[InlineData("stranger@example.com", "inscriptionimpossible", "check stranger@example.com")]
+	[InlineData("not-an-address", "inscriptionimpossible", null)]
+	public void LoginChecksTheAddressWithTheBackerService(string mail, string answer, string request)
+	{
+		using var server = Backend();
+		var log = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			ToMenu();
+			To("login");
+			Play.Press("return");
+			Host.Run(0.5f);
+			Play.Mark();
+			Host.TypeText(mail);
+			Assert.True(Play.WaitFor(answer, 5));
+			Assert.True(Play.WaitFor("speech_menuprincipal", 5));
+		}
+		finally { Console.SetOut(console); }
+		if (request == null) Assert.DoesNotContain("[backend]", log.ToString());
+		else Assert.Contains("[backend] " + request, log.ToString());
+		Assert.False(GameController.USER_LOGGED_IN);
+	}
+
+	[Fact]
+	public void QuitAsksForConfirmation()
+	{
+		ToMenu();
+		To("speech_quitter");
+		Play.Mark();
+		Play.Press("return");
+		Assert.True(Play.WaitFor("really_quit", 3));
+		Play.Mark();
+		Play.Press("up");
+		Assert.True(Play.WaitFor("speech_nouveaujeu", 3));
+		Assert.False(Host.QuitRequested);
+		To("speech_quitter");
+		Play.Press("return");
+		Assert.True(Play.WaitFor("really_quit", 3));
+		Play.Press("return");
+		Assert.True(Host.QuitRequested);
+	}
+
+	[Fact]
+	public void CreditsScrollWithTheirDialogueThenReturnToTheMenu()
+	{
+		ToMenu();
+		To("credits");
+		Play.Mark();
+		Play.Press("return");
+		Assert.True(Play.WaitFor("credits_music", 10));
+		Host.Run(9);
+		Play.Press("space");
+		Assert.False(GameController.current.audioSFX.mute);
+		Assert.True(Play.Heard("credits_dialogue"));
+		Play.Mark();
+		Assert.True(Play.WaitFor("bienvenue", 30));
+		Assert.True(GameData.instance.allCreditsRead);
+	}
+
+	[Fact]
+	public void TapTogglesTheCreditsVoiceOutsideTheMenu()
+	{
+		ToMenu();
+		Host.LoadScene(Scenes.Credits);
+		var game = GameController.current;
+		Host.Run(9);
+		Assert.Equal(0.1f, game.audioCinematic.volume);
+		Play.Press("space");
+		Assert.True(game.audioSFX.mute);
+		Assert.NotEqual(0.1f, game.audioCinematic.volume);
+		Play.Press("space");
+		Assert.False(game.audioSFX.mute);
+		Assert.Equal(0.1f, game.audioCinematic.volume);
+	}
+
+	[Fact]
+	public void OnlineLanguageSetupListsTheServersLanguagesAndStoresTheChoice()
+	{
+		using var server = Backend();
+		ToMenu(false);
+		Assert.True(Play.WaitFor("Francais", 10));
+		Play.Press("right");
+		Assert.True(Play.WaitFor("English", 3));
+		Play.Press("left");
+		Play.Mark();
+		Play.Press("return");
+		Assert.True(Play.WaitFor("bienvenue", 5));
+		Assert.Equal(Lang.FR, GameData.instance.lang);
+		Assert.Equal("FR", PlayerPrefs.GetString("lang"));
+	}
+
+	[Fact]
+	public void AndroidLogGoesThroughTheJavaBridge()
+	{
+		var log = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(log);
+		try { Fabric.Internal.Runtime.Utils.Log("Fabric", "hello"); }
+		finally { Console.SetOut(console); }
+		Assert.Contains("android.util.Log.d(Fabric, hello)", log.ToString());
+	}
+}
