@@ -237,7 +237,7 @@ public class MainMenu : MonoBehaviour {
 			setVolumeDefaultChildIndex();
 			source.Stop();
 			soundSequencer.StopSequence();
-			menuTree.Goto(menuTree.root.GetChildByName("volume"));
+			menuTree.Goto(volumeNode);
 		};
 		menuTree.root.GetChildByName("parametres").GetChildByName("volume").AddChild(menuChildNode);
 

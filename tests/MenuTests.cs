@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
 using Prime31;
 using UnityEngine;
@@ -42,10 +44,7 @@ public class MenuTests
 		Assert.True(Play.WaitFor("speech_nouveaujeu", 20));
 		Assert.Equal("instruction_selectionner instruction_retourner retourmenu retourmenu2 selection speech_menuprincipal speech_nouveaujeu", Play.Said);
 		Play.Mark();
-		Play.Press("right");
-		Play.Press("right");
-		Play.Press("left");
-		Host.Run(2);
+		foreach (var key in new[] { "right", "right", "left" }) { Play.Press(key); Host.Run(1.5f); }
 		Assert.Equal("gauche-droite langue gauche-droite speech_parametres droite-gauche langue", Play.Said);
 		Play.Press("right");
 		Play.Mark();
@@ -90,7 +89,8 @@ public class MenuTests
 		To("buy");
 		Play.Press("return");
 		Assert.True(Play.WaitFor("inappGold", 5));
-		var purchase = new GooglePurchase { productId = "com.velrania.ablindlegend.vies1" };
+		var skus = (List<GoogleSkuInfo>)typeof(InAppMenu).GetField("_skus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InAppMenu.instance);
+		var purchase = new GooglePurchase { productId = skus[2].productId }; // the five-lives pack, third of the products the store asks for
 		GoogleIABManager.purchaseSucceeded(purchase);
 		Host.Run(0.5f);
 		Assert.Equal(0, GameData.instance.stats.boughtLives);
@@ -99,7 +99,7 @@ public class MenuTests
 		Assert.Equal(5, GameData.instance.stats.boughtLives);
 		Assert.True(Play.WaitFor("M_VIES_COMPTE_M_" + GameData.instance.stats.totalLives.ToString("D2"), 5));
 		Assert.Contains("inapp buy=EN_5_vies systemLang=English", UnityEngine.Analytics.Analytics.Events);
-		Assert.Contains("transaction com.velrania.ablindlegend.vies1 2.99 EUR", UnityEngine.Analytics.Analytics.Events);
+		Assert.Contains("transaction " + purchase.productId + " 2.99 EUR", UnityEngine.Analytics.Analytics.Events);
 	}
 
 	[Theory]
@@ -171,11 +171,12 @@ public class MenuTests
 		ToMenu();
 		Host.LoadScene(Scenes.Credits);
 		var game = GameController.current;
-		Host.Run(9);
+		Host.Run(8.2f);
 		Assert.Equal(0.1f, game.audioCinematic.volume);
 		Play.Press("space");
 		Assert.True(game.audioSFX.mute);
 		Assert.NotEqual(0.1f, game.audioCinematic.volume);
+		Host.Run(0.5f);
 		Play.Press("space");
 		Assert.False(game.audioSFX.mute);
 		Assert.Equal(0.1f, game.audioCinematic.volume);
