@@ -6,8 +6,6 @@ public class SaveTests
 	// First start (warnings, language) with a new save folder, or a later start with the given one; returns at the menu's first entry.
 	static string ToMenu(string dir = null)
 	{
-		GameController.onSceneStarted = null; // a fresh process has no handlers of earlier, destroyed controllers
-		GameController.onNewState = null;
 		Play.Start(dir);
 		for (int i = 0; dir == null && i < 6; i++)
 		{
@@ -33,7 +31,7 @@ public class SaveTests
 		Play.Mark();
 		Play.Press(key);
 		Assert.True(Play.WaitFor(clip, 5), clip + " not in: " + Play.Said);
-		Host.Run(1.5f);
+		Host.Run(1.5f); // some entries take no key while they speak
 	}
 
 	static void Reach(string scene) => Assert.True(Host.RunUntil(() => GameData.instance.currentScene == scene, 30));
@@ -47,7 +45,6 @@ public class SaveTests
 		Say("return", "loading_en");
 		Reach(Scenes.Level);
 
-		Play.Mark();
 		ToMenu(dir);
 		Assert.True(Play.Heard("speech_continuer"));
 		var data = GameData.instance;
