@@ -63,6 +63,7 @@ public class HeroTests
 		Host.Step();
 		Hold("up", 4);
 		Assert.True(H.transform.position.x > -3.6f);
+		Assert.Equal("Wall", H.wall.name);
 		Play.Mark();
 		Host.SetKey("s", true); Host.Run(0.2f);
 		Assert.True(Play.Heard("blake_shield"));

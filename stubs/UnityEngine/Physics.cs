@@ -132,11 +132,13 @@ namespace UnityEngine
 				{
 					Rigidbody ra = rbs[i], rbb = rbs[j];
 					if ((ra == null && rbb == null) || ra == rbb) continue;
-					if (!Overlap(sphere[i], center[i], half[i], sphere[j], center[j], half[j])) continue;
 					Collider a = live[i], b = live[j];
 					bool trigger = a.isTrigger || b.isTrigger;
+					Vector3 skin = trigger ? Vector3.zero : new Vector3(0.02f, 0.02f, 0.02f); // solid bodies resting against each other stay in contact
+					if (!Overlap(sphere[i], center[i], half[i] + skin, sphere[j], center[j], half[j] + skin)) continue;
 					Vector3 ma = ra != null ? ra.lastMove : Vector3.zero, mb = rbb != null ? rbb.lastMove : Vector3.zero;
-					if (!trigger && !Overlap(sphere[i], center[i] - ma, half[i], sphere[j], center[j] - mb, half[j]))
+					if (!trigger && Overlap(sphere[i], center[i], half[i], sphere[j], center[j], half[j])
+						&& !Overlap(sphere[i], center[i] - ma, half[i], sphere[j], center[j] - mb, half[j]))
 					{
 						if (ra != null) { ra.transform.position = ra.transform.position - ma; ra.lastMove = Vector3.zero; }
 						if (rbb != null) { rbb.transform.position = rbb.transform.position - mb; rbb.lastMove = Vector3.zero; }
