@@ -21,8 +21,8 @@ public static class Scenes
 		Host.RegisterScene(Menu, BuildMenu);
 		Host.RegisterScene(Loader, BuildLoader);
 		Host.RegisterScene(Credits, BuildCredits);
-		Host.RegisterScene(Level, BuildLevel);
-		Host.RegisterScene(Level2, () => { BuildLevel(); GameObject.Find("SceneConfig").GetComponent<SceneConfig>().currentSceneIndex = 5; });
+		Host.RegisterScene(Level, () => BuildLevel(4));
+		Host.RegisterScene(Level2, () => BuildLevel(5));
 		Host.RegisterPrefab("LoginForm", BuildLoginForm);
 	}
 
@@ -248,11 +248,11 @@ public static class Scenes
 	static EnemyCombatSequenceItem CombatStep(CombatSequenceStepType step, string id, bool fromSound = false) => new EnemyCombatSequenceItem {
 		step = step, stepName = step.ToString().ToLower(), stepUniqueID = id, durationFromSound = fromSound, m_delay = F(0), m_duration = F(0), m_stepDelay = F(0) };
 
-	static void BuildLevel()
+	static void BuildLevel(int index)
 	{
 		var start = Checkpoint("CP Start");
 		var entered = Checkpoint("CP Forest Entered", 0, 8);
-		var sc = Config(4, 1, GameStates.Explore, true, start);
+		var sc = Config(index, 1, GameStates.Explore, true, start);
 		sc.defaultFloorType = FloorTypes.GRASS;
 		var lang = Add<LangConfig>("LangConfig");
 		lang.id = "level1";

@@ -10,16 +10,11 @@ public class HeroTests
 	static GameController Game => GameController.current;
 	static Hero H => Hero.current;
 
-	static void ToLevel()
-	{
-		Play.ToLevel();
-	}
-
 	// The level again through the game's scene change, with extra laid into it as the scene would hold it.
 	static void Reload(System.Action<SceneConfig> extra)
 	{
 		var build = typeof(Scenes).GetMethod("BuildLevel", BindingFlags.NonPublic | BindingFlags.Static);
-		Host.RegisterScene(Scenes.Level, () => { build.Invoke(null, null); extra(GameObject.Find("SceneConfig").GetComponent<SceneConfig>()); });
+		Host.RegisterScene(Scenes.Level, () => { build.Invoke(null, new object[] { 4 }); extra(GameObject.Find("SceneConfig").GetComponent<SceneConfig>()); });
 		var old = SceneConfig.current;
 		Play.Mark();
 		Game.LoadScene(4);
@@ -33,7 +28,7 @@ public class HeroTests
 	[Fact]
 	public void LevelStartsAtTheSpawnWithTheLanguageSnapshotFadesInAndSaves()
 	{
-		ToLevel();
+		Play.ToLevel();
 		H.transform.position = new Vector3(3, 0, 5);
 		PlayerPrefs.SetString("lastSavedScene", "");
 		Reload(sc => { sc.mixerSnapshot = H.masterMix.FindSnapshot("fr"); sc.mixerSnapshotEN = H.masterMix.FindSnapshot("en"); });
@@ -51,7 +46,7 @@ public class HeroTests
 	[Fact]
 	public void WalkingOnStoneStepsOnStoneAndAWallBlocks()
 	{
-		ToLevel();
+		Play.ToLevel();
 		H.transform.position = new Vector3(0, 0, 28);
 		Host.Step();
 		Hold("up", 1.5f);
@@ -91,7 +86,7 @@ public class HeroTests
 	[Fact]
 	public void StrikesInTheEnemysDirectionDuringItsAttackEndTheCombat()
 	{
-		ToLevel();
+		Play.ToLevel();
 		var queue = IntoCombat();
 		Assert.True(Play.WaitFor("bandit_attack", 10));
 		Play.Press("left");
@@ -116,7 +111,7 @@ public class HeroTests
 	[Fact]
 	public void AnAttackThroughAnOpenGuardCostsHpAndAHeldShieldNone()
 	{
-		ToLevel();
+		Play.ToLevel();
 		IntoCombat();
 		Assert.True(Play.WaitFor("blake_hurt", 10));
 		Assert.Equal(20, Game.gameData.stats.hp);
@@ -159,7 +154,7 @@ public class HeroTests
 	[Fact]
 	public void AHurtAreaTicksHpDownAndAFallingObstacleHitsOnlyTheHeroBeneath()
 	{
-		ToLevel();
+		Play.ToLevel();
 		var thorns = Area<HurtArea>("Thorns");
 		thorns.tickTime = 1;
 		thorns.gameObject.SetActive(true);
@@ -196,7 +191,7 @@ public class HeroTests
 	[Fact]
 	public void ADeathReloadsTheLevelAndTheLastLifeEndsOnTheMenu()
 	{
-		ToLevel();
+		Play.ToLevel();
 		Die();
 		Assert.Equal(4, Game.gameData.stats.lives);
 		Assert.True(Host.RunUntil(() => Game.state == GameStates.Explore, 30));
@@ -221,7 +216,7 @@ public class HeroTests
 	[Fact]
 	public void TheRunnerHitsTheHeroWhoStaysAndNotTheOneWhoDodges()
 	{
-		ToLevel();
+		Play.ToLevel();
 		var go = new GameObject("Runner");
 		go.SetActive(false);
 		var r = go.AddComponent<Runner>();
@@ -254,7 +249,7 @@ public class HeroTests
 	[Fact]
 	public void ACinematicPlaysItsSoundThenExploreAndTheEndingQuits()
 	{
-		ToLevel();
+		Play.ToLevel();
 		var louise = Louise.current;
 		var talk = new GameObject("Tree talk").AddComponent<DialogueSequence>();
 		talk.dseq = new List<DialogueSequenceItem> { new DialogueSequenceItem { m_audioClip = new ExternAudioClip { m_fixedValue = Host.MakeClip("tree_talk", 1) },
@@ -285,7 +280,7 @@ public class HeroTests
 	[Fact]
 	public void AmbientSourcesFadeWithDistanceAndRandomSoundsPlayInAreas()
 	{
-		ToLevel();
+		Play.ToLevel();
 		var river = Source("River");
 		river.transform.position = new Vector3(0, 0, -20);
 		river.disableByDistance = river.fade = true;
@@ -320,7 +315,7 @@ public class HeroTests
 	[Fact]
 	public void InstructionsPlayAndAreSkippedOnValidateToTheNextScene()
 	{
-		ToLevel();
+		Play.ToLevel();
 		Reload(sc => {
 			sc.startingGameState = GameStates.Instructions;
 			var d = new SoundDescription("ABL_instructions", "", "Assets/Resources/ABL_instructions.wav", ".wav") { category = "speech", type = "",

@@ -44,8 +44,3 @@ namespace TBE.Components
 		}
 	}
 }
-
-namespace TBE.UI.CustomUI
-{
-	internal class Placeholder { }
-}

@@ -29,7 +29,6 @@ namespace UnityEngine
 
 		static partial void ResetDevices();
 		static partial void BeginFrameDevices();
-		static partial void EndFrameDevices();
 
 		public static void Reset()
 		{
@@ -120,7 +119,6 @@ namespace UnityEngine
 			var dead = pendingDestroys.ToArray();
 			pendingDestroys.Clear();
 			foreach (var o in dead) DestroyNow(o);
-			EndFrameDevices();
 		}
 
 		public static void Run(float seconds, float dt = 1f / 30f)

@@ -99,6 +99,5 @@ namespace UnityEngine
 			Input.BeginFrame();
 		}
 
-		static partial void EndFrameDevices() { }
 	}
 }
