@@ -60,6 +60,7 @@ static class Program
 			}
 			Thread.Sleep(15);
 		}
+		Host.Quit();
 	}
 
 	static string KeyName(ConsoleKeyInfo k)

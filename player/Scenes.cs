@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using TBE.UI.CustomUI;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 
 // The scenes of the build list, built the way the Unity editor had them, and the LoginForm prefab.
@@ -12,8 +13,12 @@ public static class Scenes
 {
 	public const string First = "Nav - Init", Menu = "Nav - Menu", Loader = "Nav - SceneLoader", Credits = "Nav - Credits", Level = "Level 1 - Forest", Level2 = "Level 2 - Clearing";
 
+	// The project's mixer asset: its groups, the default snapshot and one snapshot per language.
+	static AudioMixer mixer;
+
 	public static void Register(string dataDir)
 	{
+		mixer = new AudioMixer("Master", new[] { "Dialogue", "SFX", "Cinematics", "Environmental" }, new[] { "mix-par-defaut", "mix-fr", "mix-en" });
 		Host.StreamingAssetsPath = Path.Combine(dataDir, "StreamingAssets");
 		Host.ResourcesPath = Path.Combine(dataDir, "Resources");
 		Host.InputSettingsPath = Path.Combine(dataDir, "InputSettings.json");
@@ -129,8 +134,8 @@ public static class Scenes
 			Desc(0, First, 1), Desc(1, Menu, 4), Desc(2, Loader, -1), Desc(3, Credits, 1), Desc(4, Level, 1, true, "1"), Desc(5, Level2, 1, true, "2") } } };
 		gc.buildConfigComponent = build;
 		gc.defaultGameOver = gcGo.AddComponent<GameOver>();
-		gc.joystickForwardSpeedConfig = new JoystickSteps { steps = new[] { Step(2, 0.8f, 2, 60), Step(1, 0.3f, 1, 45), Step(0, 0.1f, 0.5f, 30) } };
-		gc.joystickBackwardSpeedConfig = new JoystickSteps { steps = new[] { Step(1, 0.1f, 0.5f, 30) } };
+		gc.joystickForwardSpeedConfig = new JoystickSteps { steps = new[] { Step(2, 0.8f, 2, 60), Step(1, 0.3f, 1, 45), Step(0, 0, 0.5f, 30) } };
+		gc.joystickBackwardSpeedConfig = new JoystickSteps { steps = new[] { Step(1, 0, 0.5f, 30) } };
 		gc.joystickTurnSpeed = 45;
 		gc.joystickTurn = gc.joystickTurnGamepad = new AnimationCurve(new Keyframe(0, 0.1f), new Keyframe(1, 0.5f));
 		gc.turnSound = Host.MakeClip("turn", 0.3f);
@@ -157,6 +162,11 @@ public static class Scenes
 		Source(cam);
 		foreach (var d in new[] { "NORTH", "EAST", "SOUTH", "WEST" }) Source(Go(d, cam.transform));
 		var hero = cam.AddComponent<Hero>();
+		hero.masterMix = mixer;
+		hero.DialogueMixGroup = mixer.FindMatchingGroups("Dialogue")[0];
+		hero.SFXMixGroup = mixer.FindMatchingGroups("SFX")[0];
+		hero.CinematicsMixGroup = mixer.FindMatchingGroups("Cinematics")[0];
+		hero.EnvironmentalMixGroup = mixer.FindMatchingGroups("Environmental")[0];
 		hero.stepsSoundCategories.categories = new List<StepSoundCategory> {
 			new StepSoundCategory { palier = 0, timeInterval = 0.8f, gain = 0.6f, category = "steps" },
 			new StepSoundCategory { palier = 1, timeInterval = 0.5f, category = "steps" },
@@ -254,6 +264,8 @@ public static class Scenes
 		var entered = Checkpoint("CP Forest Entered", 0, 8);
 		var sc = Config(index, 1, GameStates.Explore, true, start);
 		sc.defaultFloorType = FloorTypes.GRASS;
+		sc.mixerSnapshot = mixer.FindSnapshot("mix-fr");
+		sc.mixerSnapshotEN = mixer.FindSnapshot("mix-en");
 		var lang = Add<LangConfig>("LangConfig");
 		lang.id = "level1";
 		lang.SceneUsesAssetBundles = true;

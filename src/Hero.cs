@@ -40,11 +40,6 @@ public class Hero : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 
 		if (audioSource == null) audioSource = GetComponent<AudioSource>();
-		if (masterMix == null) masterMix = new AudioMixer("Master");
-		if (DialogueMixGroup == null) DialogueMixGroup = new AudioMixerGroup(masterMix, "Dialogue");
-		if (SFXMixGroup == null) SFXMixGroup = new AudioMixerGroup(masterMix, "SFX");
-		if (CinematicsMixGroup == null) CinematicsMixGroup = new AudioMixerGroup(masterMix, "Cinematics");
-		if (EnvironmentalMixGroup == null) EnvironmentalMixGroup = new AudioMixerGroup(masterMix, "Environmental");
 
 		slot1 = Slot(CombatDirection.NORTH);
 		slot2 = Slot(CombatDirection.EAST);

@@ -31,9 +31,9 @@ public class HeroTests
 		Play.ToLevel();
 		H.transform.position = new Vector3(3, 0, 5);
 		PlayerPrefs.SetString("lastSavedScene", "");
-		Reload(sc => { sc.mixerSnapshot = H.masterMix.FindSnapshot("fr"); sc.mixerSnapshotEN = H.masterMix.FindSnapshot("en"); });
+		Reload(sc => { });
 		Assert.Equal(Vector3.zero, H.transform.position);
-		Assert.Equal("en", AudioMixerSnapshot.Active.name);
+		Assert.Equal("mix-en", AudioMixerSnapshot.Active.name);
 		Assert.True(Mix("MasterVolume") < -1);
 		var start = GameObject.Find("CP Start").GetComponent<CheckPoint>();
 		Assert.False(start.isActivated);

@@ -104,6 +104,8 @@ public class LevelTests
 		Touches();
 		Host.Run(0.5f);
 
+		for (int i = 0; i <= 30; i++) Touches(T(0, 540, i == 0 ? 400 : 407, i == 0 ? TouchPhase.Began : TouchPhase.Moved, 0)); // a light touch, below every step
+		Touches();
 		Tap();
 		Tap();
 		Host.Run(0.2f);

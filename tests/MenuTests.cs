@@ -146,6 +146,7 @@ public class MenuTests
 		Assert.True(Play.WaitFor("really_quit", 3));
 		Play.Press("return");
 		Assert.True(Host.QuitRequested);
+		Assert.Contains("quit systemLang=English", UnityEngine.Analytics.Analytics.Events);
 	}
 
 	[Fact]

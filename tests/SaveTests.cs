@@ -50,7 +50,7 @@ public class SaveTests
 		var data = GameData.instance;
 		Assert.Equal(GameData.GameDifficulty.Hardcore, data.difficulty);
 		Assert.Equal(Scenes.Level, data.lastSavedScene);
-		Assert.Equal(3, data.heroDefaultStats.lives);
+		Assert.Equal(5, data.heroDefaultStats.lives);
 		Say("right", "speech_nouveaujeu");
 		Say("return", "overwrite");
 		Assert.False(Play.Heard("difficulty_normal"));
@@ -133,6 +133,7 @@ public class SaveTests
 		Say("right", "speech_10");
 		Say("return", "speech_volume");
 		Assert.Equal(0.1f, AudioListener.volume);
+		Assert.Equal(0.1f, Host.Sounds.Last(s => s.clip == "speech_volume").volume, 3);
 		Say("right", "vibrationOff");
 		Say("return", "vibrationOn");
 		Say("right", "screenOff");

@@ -1,4 +1,5 @@
-// Stand-in for the TBE spatial-audio plug-in: the source filter keeps its settings as values; an ambisonic array plays its two clips through the engine's audio device.
+// Stand-in for the TBE spatial-audio plug-in: the source filter keeps its settings as values; an ambisonic array plays its two clips through the engine's audio device;
+// the plug-in's bottom progress bar keeps the last progress value (0 to 1).
 using UnityEngine;
 
 namespace TBE.Components
@@ -41,6 +42,19 @@ namespace TBE.Components
 			output.mute = _mute;
 			if (clipWX) output.PlayOneShot(clipWX);
 			if (clipYZ) output.PlayOneShot(clipYZ);
+		}
+	}
+}
+
+namespace TBE.UI.CustomUI
+{
+	public class UIBottomProgressBar : MonoBehaviour
+	{
+		public float progress;
+
+		public void Progress(float value)
+		{
+			progress = value;
 		}
 	}
 }

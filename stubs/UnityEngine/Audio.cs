@@ -61,41 +61,45 @@ namespace UnityEngine
 
 		public void Stop() { playing = null; oneShotEnd = float.MinValue; }
 
-		void Record(AudioClip c, float vol) => Host.RecordSound(gameObject != null ? gameObject.name : name, c.name, vol, mute);
+		void Record(AudioClip c, float vol) => Host.RecordSound(gameObject != null ? gameObject.name : name, c.name, vol * AudioListener.volume, mute);
 	}
 }
 
 namespace UnityEngine.Audio
 {
+	// A mixer asset as the project holds it: its groups and snapshots are made with it, by name.
 	public class AudioMixer : Object
 	{
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
 		readonly Dictionary<string, AudioMixerSnapshot> snapshots = new Dictionary<string, AudioMixerSnapshot>();
 
-		public AudioMixer(string name = "Mixer") { this.name = name; }
+		public AudioMixer(string name, string[] groupNames, string[] snapshotNames)
+		{
+			this.name = name;
+			foreach (string g in groupNames) groups.Add(new AudioMixerGroup { name = g });
+			foreach (string s in snapshotNames) snapshots[s] = new AudioMixerSnapshot { name = s };
+		}
 
 		public bool SetFloat(string name, float value) { floats[name] = value; return true; }
 		public bool GetFloat(string name, out float value) => floats.TryGetValue(name, out value);
 		public bool ClearFloat(string name) => floats.Remove(name);
 
-		public AudioMixerSnapshot FindSnapshot(string name)
-		{
-			if (!snapshots.TryGetValue(name, out AudioMixerSnapshot s))
-				snapshots[name] = s = new AudioMixerSnapshot { name = name, audioMixer = this };
-			return s;
-		}
+		public AudioMixerGroup[] FindMatchingGroups(string subPath) => groups.FindAll(g => g.name.Contains(subPath)).ToArray();
+
+		public AudioMixerSnapshot FindSnapshot(string name) => snapshots.TryGetValue(name, out AudioMixerSnapshot s) ? s : null;
 	}
 
 	public class AudioMixerGroup : Object
 	{
-		public AudioMixer audioMixer;
-		public AudioMixerGroup(AudioMixer mixer, string name) { audioMixer = mixer; this.name = name; }
+		internal AudioMixerGroup() { }
 	}
 
 	public class AudioMixerSnapshot : Object
 	{
-		public AudioMixer audioMixer;
 		public static AudioMixerSnapshot Active;
+
+		internal AudioMixerSnapshot() { }
 
 		public void TransitionTo(float timeToReach)
 		{

@@ -119,6 +119,14 @@ namespace UnityEngine
 			var dead = pendingDestroys.ToArray();
 			pendingDestroys.Clear();
 			foreach (var o in dead) DestroyNow(o);
+			if (QuitRequested) Quit();
+		}
+
+		// The player quits: the scene ends as on quit, every live object gets OnDisable and OnDestroy.
+		public static void Quit()
+		{
+			QuitRequested = true;
+			foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
 		}
 
 		public static void Run(float seconds, float dt = 1f / 30f)
