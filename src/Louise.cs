@@ -24,7 +24,7 @@ public class Louise : MonoBehaviour
 		get { return _stateLock; }
 		set
 		{
-			_stateLock = value < 0 ? 0 : value;
+			_stateLock = value;
 			if (_stateLock == 0 && node != null)
 				currentState = node.wpi.data.louiseState;
 		}

@@ -2,7 +2,6 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Web;
 
 public class BackendServer : IDisposable
@@ -87,13 +86,7 @@ public class BackendServer : IDisposable
 
 	static System.Collections.Specialized.NameValueCollection ReadForm(HttpListenerRequest req)
 	{
-		string body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
-		if (req.ContentType == null || !req.ContentType.StartsWith("multipart/"))
-			return HttpUtility.ParseQueryString(body);
-		var form = new System.Collections.Specialized.NameValueCollection();
-		foreach (Match m in Regex.Matches(body, "name=\"([^\"]*)\"[^\\r]*\\r\\n(?:[^\\r]+\\r\\n)*\\r\\n(.*?)\\r\\n--", RegexOptions.Singleline))
-			form[m.Groups[1].Value] = m.Groups[2].Value;
-		return form;
+		return HttpUtility.ParseQueryString(new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd());
 	}
 
 	static void Send(HttpListenerResponse res, int status, string type, byte[] body)

@@ -67,7 +67,6 @@ public class SA_AmazonBillingManager : AMN_Singleton<SA_AmazonBillingManager>
 		PluginRunner.Later(() => PurchaseProductReceived(new AMN_PurchaseResponse { Sku = sku, Status = "FAILED" }));
 	}
 
-	// Test-only as far as success goes: the stand-in itself only sends failures and an empty receipt list.
 	internal void PurchaseProductReceived(AMN_PurchaseResponse response) { OnPurchaseProductReceived?.Invoke(response); }
 	internal void PurchaseUpdatesReceived(AMN_GetPurchaseProductsUpdateResponse response) { OnGetPurchaseProductsUpdatesReceived?.Invoke(response); }
 }

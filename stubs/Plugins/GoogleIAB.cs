@@ -48,14 +48,14 @@ namespace Prime31
 	public static class GoogleIABManager
 	{
 		public static event Action billingSupportedEvent;
-#pragma warning disable CS0067 // never raised: billing is supported and the inventory query succeeds
+#pragma warning disable CS0067 // never raised: billing is supported, the inventory query succeeds and no purchase goes through
 		public static event Action<string> billingNotSupportedEvent;
 		public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 		public static event Action<string> queryInventoryFailedEvent;
-#pragma warning restore CS0067
 		public static event Action<GooglePurchase> purchaseSucceededEvent;
-		public static event Action<string, int> purchaseFailedEvent;
 		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+#pragma warning restore CS0067
+		public static event Action<string, int> purchaseFailedEvent;
 		public static event Action<string> consumePurchaseFailedEvent;
 
 		internal static void billingSupported() { billingSupportedEvent?.Invoke(); }
@@ -66,9 +66,5 @@ namespace Prime31
 		{
 			queryInventorySucceededEvent?.Invoke(purchases, skus);
 		}
-
-		// Test-only: a purchase that went through.
-		internal static void purchaseSucceeded(GooglePurchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }
-		internal static void consumePurchaseSucceeded(GooglePurchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
 	}
 }

@@ -1,10 +1,7 @@
 // Stand-in for the plug-ins' native side: the store answers reach the game on a later frame, as the native callbacks do.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
-
-[assembly: InternalsVisibleTo("Tests")]
 
 internal class PluginRunner : MonoBehaviour
 {

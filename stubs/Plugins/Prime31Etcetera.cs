@@ -10,7 +10,6 @@ namespace Prime31
 		public long secondsFromNow;
 		public string title, subtitle, tickerText, smallIcon, largeIcon;
 		public int notificationId;
-		public float dueTime; // Time.realtimeSinceStartup when it is due
 
 		public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
 		{
@@ -29,7 +28,6 @@ namespace Prime31
 		public static int scheduleNotification(AndroidNotificationConfiguration config)
 		{
 			config.notificationId = ++lastId;
-			config.dueTime = Time.realtimeSinceStartup + config.secondsFromNow;
 			scheduledNotifications.Add(config);
 			Debug.Log("[notification] #" + config.notificationId + " in " + config.secondsFromNow + "s: " + config.title + " - " + config.subtitle);
 			return config.notificationId;

@@ -8,12 +8,9 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; private set; }
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+			new AudioClip { name = name, length = (float)lengthSamples / frequency };
 
 		internal static AudioClip Make(string name, float seconds) => Create(name, (int)Math.Round(seconds * 44100), 1, 44100, false);
 	}

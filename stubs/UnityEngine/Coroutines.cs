@@ -21,7 +21,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
-		public float progress => isDone ? 1f : 0f;
 		internal override bool KeepWaiting => !isDone;
 	}
 

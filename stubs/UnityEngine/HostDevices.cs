@@ -15,7 +15,6 @@ namespace UnityEngine
 			public string clip;
 			public float volume;
 			public bool muted;
-			public float time;
 			public override string ToString() => source + ": " + clip + " vol=" + volume.ToString("0.00", CultureInfo.InvariantCulture) + (muted ? " (muted)" : "");
 		}
 
@@ -43,7 +42,6 @@ namespace UnityEngine
 				}
 				return hostMap;
 			}
-			set { hostMap = value; }
 		}
 
 		public static readonly List<PlayedSound> Sounds = new List<PlayedSound>();
@@ -52,9 +50,7 @@ namespace UnityEngine
 		internal static readonly List<string> GuiPresses = new List<string>();
 
 		public static void SetKey(string key, bool down) { Input.SetKey(key, down); }
-		public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
 		public static void SetAxis(string name, float v) { Input.axisOverrides[name] = v; }
-		public static void ClearInput() { Input.Clear(); }
 		public static void SetTouches(params Touch[] touches) { Input.touches = touches ?? new Touch[0]; }
 		public static void SetJoysticks(params string[] names) { Input.joysticks = names; }
 
@@ -62,7 +58,7 @@ namespace UnityEngine
 
 		internal static void RecordSound(string source, string clip, float volume, bool muted)
 		{
-			var s = new PlayedSound { source = source, clip = clip, volume = volume, muted = muted, time = Time.time };
+			var s = new PlayedSound { source = source, clip = clip, volume = volume, muted = muted };
 			Sounds.Add(s);
 			AudioOut.WriteLine("[sound] " + s);
 		}

@@ -50,7 +50,6 @@ namespace UnityEngine
 		}
 
 		internal static void SetKey(string key, bool isDown) { Press("k:" + key, isDown); }
-		internal static void SetButton(string name, bool isDown) { Press("b:" + name, isDown); }
 		static void Press(string id, bool isDown)
 		{
 			if (isDown) { held.Add(id); hit.Add(id); } else held.Remove(id);
@@ -63,7 +62,7 @@ namespace UnityEngine
 
 		static bool Key(string key, HashSet<string> set) => key != null && set.Contains("k:" + key);
 		static bool Button(string name, HashSet<string> set) =>
-			set.Contains("b:" + name) || Axes.Any(a => a.name == name && (Key(a.positive, set) || Key(a.negative, set)));
+			Axes.Any(a => a.name == name && (Key(a.positive, set) || Key(a.negative, set)));
 
 		internal static void BeginFrame()
 		{
@@ -89,7 +88,6 @@ namespace UnityEngine
 			return sum;
 		}
 
-		public static bool GetButton(string buttonName) => Button(buttonName, held);
 		public static bool GetButtonDown(string buttonName) => down.Contains("b:" + buttonName);
 		public static bool GetButtonUp(string buttonName) => up.Contains("b:" + buttonName);
 		public static bool GetKeyDown(string name) => down.Contains("k:" + name);

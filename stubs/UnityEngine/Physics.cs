@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		[NonSerialized] internal Vector3 lastMove;
 	}
 
@@ -73,8 +71,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public static partial class Host
@@ -111,7 +107,7 @@ namespace UnityEngine
 			foreach (var rb in bodies)
 			{
 				rb.lastMove = Vector3.zero;
-				if (rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;
+				if (!rb.gameObject.activeInHierarchy) continue;
 				var t = rb.transform;
 				Vector3 before = t.position;
 				t.position = before + rb.velocity * dt;

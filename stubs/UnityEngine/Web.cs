@@ -93,7 +93,6 @@ namespace UnityEngine
 
 		public bool isDone => Poll();
 		public override bool keepWaiting => !Poll();
-		public float progress => Poll() ? 1 : 0;
 		public byte[] bytes => Poll() ? data : new byte[0];
 		public string error => Poll() ? err : null;
 
