@@ -28,6 +28,7 @@ public class Hero : MonoBehaviour
 	List<FloorScript> floors = new List<FloorScript>();
 	EventArea area;
 	IEnumerator masterFade, envFade;
+	bool dying;
 
 	void Awake()
 	{
@@ -45,6 +46,14 @@ public class Hero : MonoBehaviour
 		slot2 = Slot(CombatDirection.EAST);
 		slot3 = Slot(CombatDirection.SOUTH);
 		slot4 = Slot(CombatDirection.WEST);
+	}
+
+	// A lethal hit ends in the death on the next frame, once its caller had its turn (an area that starts its own game over goes first).
+	void Update()
+	{
+		if (!dying) return;
+		dying = false;
+		if (GameController.current.gameData.stats.hp <= 0 && OnDeath != null) OnDeath(null);
 	}
 
 	HeroCombatSlot Slot(CombatDirection direction)
@@ -114,7 +123,7 @@ public class Hero : MonoBehaviour
 		game.clouds.FlashRed();
 		game.Vibrate();
 		if (game.gameData.stats.hp > 0) return false;
-		if (OnDeath != null) OnDeath(null);
+		dying = true;
 		return true;
 	}
 

@@ -6,6 +6,7 @@ public class Instructions : GameState
 
 	float duration;
 	float startTime;
+	bool next;
 
 	public override void Initialize ()
 	{
@@ -40,6 +41,8 @@ public class Instructions : GameState
 
 	private void Next ()
 	{
+		if (next) return;
+		next = true;
 		game.audioSFX.Stop();
 		game.LoadScene(SceneConfig.current.nextSceneIndex);
 	}

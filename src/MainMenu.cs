@@ -926,7 +926,7 @@ public class MainMenu : MonoBehaviour {
 		}
 		Destroy(loginForm);
 		Destroy(loginbacker);
-		menuTree.Up();
+		menuTree.Goto(menuTree.root.GetChildByName("Login"));
 		started=true;
 	}
 

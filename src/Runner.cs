@@ -285,6 +285,7 @@ public class Runner : MonoBehaviour
 		
 		container.transform.position = spawnPoint;
 		rc.position = spawnPoint;
+		baseContainerPosition = spawnPoint;
 		
 		StartCoroutine(currentRunnerCoroutine = RunnerCoroutine());
 	}
@@ -955,6 +956,7 @@ public class Runner : MonoBehaviour
 
 	public void Stop(bool stillAlive = true)
 	{
+		if(!running) return;
 		if(currentRunnerCoroutine != null)
 		{
 			StopCoroutine(currentRunnerCoroutine);

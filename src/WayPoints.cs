@@ -291,7 +291,7 @@ public class Waypoints : MonoBehaviour
 		return r.wp == wp;
 	}
 
-	private bool checkpoint (Vector3 p, WayPointLine wl, WPData wpd, float closestLineDistance, float time)
+	private bool checkpoint (Vector3 p, WayPointLine wl, WPData wpd, ref float closestLineDistance, float time)
 	{
 		wpd.from.y = wl.p0.y;
 		float ll = (p - wpd.from).magnitude;
@@ -338,10 +338,10 @@ public class Waypoints : MonoBehaviour
 		}
 		
 		var firstW = waypointLines [0];
-		checkpoint (firstW.p0, firstW, wpd, closestLineDistance, 0);
+		checkpoint (firstW.p0, firstW, wpd, ref closestLineDistance, 0);
 		
 		var lastW = waypointLines [waypointLines.Count - 1];
-		checkpoint (lastW.p1, lastW, wpd, closestLineDistance, 1);
+		checkpoint (lastW.p1, lastW, wpd, ref closestLineDistance, 1);
 		
 		wpd.totalTime = (wpd.line.accDistance + (wpd.to - wpd.line.p0).magnitude) * invWaypointsDistance;
 		

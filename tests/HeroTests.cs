@@ -177,6 +177,16 @@ public class HeroTests
 		Host.Run(1.5f);
 		Assert.Equal(10, Game.gameData.stats.hp);
 		Assert.True(Play.Heard("blake_hurt"));
+
+		var lethal = Rock(0);
+		lethal.areaName = "rockfall";
+		lethal.gameOver = lethal.gameObject.AddComponent<GameOver>();
+		lethal.endFallCheckpoint = new GameObject("After the fall").AddComponent<CheckPoint>();
+		Host.Step();
+		lethal.startFallCheckpoint.OnCheckPointDone();
+		Host.Run(1.5f);
+		Assert.Contains("gameOver cause=rockfall scene=" + Scenes.Level + " systemLang=English", UnityEngine.Analytics.Analytics.Events);
+		Assert.False(lethal.endFallCheckpoint.isActivated);
 	}
 
 	static void Die()
@@ -192,6 +202,8 @@ public class HeroTests
 	public void ADeathReloadsTheLevelAndTheLastLifeEndsOnTheMenu()
 	{
 		Play.ToLevel();
+		new GameObject("Idle Runner").AddComponent<Runner>();
+		Host.Step();
 		Die();
 		Assert.Equal(4, Game.gameData.stats.lives);
 		Assert.True(Host.RunUntil(() => Game.state == GameStates.Explore, 30));
@@ -218,6 +230,7 @@ public class HeroTests
 	{
 		Play.ToLevel();
 		var go = new GameObject("Runner");
+		go.transform.position = new Vector3(30, 0, 0);
 		go.SetActive(false);
 		var r = go.AddComponent<Runner>();
 		r.startCheckpoint = go.AddComponent<CheckPoint>();
@@ -239,6 +252,7 @@ public class HeroTests
 		Assert.True(Host.RunUntil(() => Game.gameData.stats.hp < 30, 3));
 		Assert.True(Play.Heard("blake_hurt"));
 		Assert.True(Host.RunUntil(() => r.container.transform.position.z > 13, 3));
+		Assert.Equal(30, r.container.transform.position.x, 1);
 		Play.Mark();
 		Play.Press("left");
 		Assert.True(Host.RunUntil(() => Game.state == GameStates.Explore, 5));
@@ -316,18 +330,26 @@ public class HeroTests
 	public void InstructionsPlayAndAreSkippedOnValidateToTheNextScene()
 	{
 		Play.ToLevel();
-		Reload(sc => {
+		System.Action<SceneConfig> withInstructions = sc => {
 			sc.startingGameState = GameStates.Instructions;
 			var d = new SoundDescription("ABL_instructions", "", "Assets/Resources/ABL_instructions.wav", ".wav") { category = "speech", type = "",
 				m_defaultVolume = new ExternFloat(), m_forcedDuration = new ExternFloat(), m_stepDelay = new ExternFloat() };
 			d.m_defaultVolume.setFixedValue(1);
 			var lib = new GameObject("Instructions Sounds").AddComponent<AudioLibrary>();
-			lib.sounds = new List<Sound> { new Sound { uniqueID = "ABL_instructions", description = d, m_clip = new ExternAudioClip { m_fixedValue = Host.MakeClip("ABL_instructions", 30) } } };
-		});
+			lib.sounds = new List<Sound> { new Sound { uniqueID = "ABL_instructions", description = d, m_clip = new ExternAudioClip { m_fixedValue = Host.MakeClip("ABL_instructions", 3) } } };
+		};
+		Reload(withInstructions);
 		Assert.Equal(GameStates.Instructions, Game.state);
 		Assert.True(Play.WaitFor("ABL_instructions", 1));
 		Host.Run(2);
 		Play.Press("return");
+		Assert.True(Host.RunUntil(() => SceneConfig.current.currentSceneIndex == 1, 15));
+
+		Reload(withInstructions); // played to its end, the loading screen speaks on
+		Play.Mark();
+		Assert.True(Play.WaitFor("loading_en", 5));
+		Host.Step();
+		Assert.True(Game.audioSFX.isPlaying);
 		Assert.True(Host.RunUntil(() => SceneConfig.current.currentSceneIndex == 1, 15));
 	}
 }

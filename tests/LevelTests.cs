@@ -21,6 +21,8 @@ public class LevelTests
 		var hero = Hero.current.transform;
 		Play.Press("space");
 		Assert.True(Play.WaitFor("louise_follow", 2));
+		Host.Run(2);
+		Assert.True(Z(louise) > 3, "Louise leads from the spawn");
 
 		hero.position = new Vector3(0, 0, 12);
 		Host.Run(8);

@@ -124,7 +124,10 @@ public class MenuTests
 			Play.Mark();
 			Host.TypeText(mail);
 			Assert.True(Play.WaitFor(answer, 5));
-			Assert.True(Play.WaitFor("speech_menuprincipal", 5));
+			Play.Mark();
+			Assert.True(Play.WaitFor("login", 5));
+			Play.Press("left");
+			Assert.True(Play.WaitFor("credits", 3));
 		}
 		finally { Console.SetOut(console); }
 		if (request == null) Assert.DoesNotContain("[backend]", log.ToString());
