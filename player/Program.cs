@@ -28,7 +28,7 @@ static class Program
 		while (!quit && !Host.QuitRequested)
 		{
 			double now = clock.Elapsed.TotalSeconds;
-			while (!Console.IsInputRedirected && Console.KeyAvailable)
+			while (!Console.IsInputRedirected && Foreground() && Console.KeyAvailable)
 			{
 				ConsoleKeyInfo k = Console.ReadKey(true);
 				if (typing != null)
@@ -61,6 +61,18 @@ static class Program
 			Thread.Sleep(15);
 		}
 		Host.Quit();
+	}
+
+	// Whether the player is the terminal's foreground job (Linux /proc, pgrp == tpgid): Console.KeyAvailable sets up the terminal,
+	// which stops a background job (SIGTTOU), e.g. one started with & or under timeout from a script.
+	static bool Foreground()
+	{
+		try
+		{
+			string[] f = File.ReadAllText("/proc/self/stat").Split(')')[^1].Split(' ');
+			return f[3] == f[6];
+		}
+		catch (IOException) { return true; }
 	}
 
 	static string KeyName(ConsoleKeyInfo k)
