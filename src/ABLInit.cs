@@ -15,6 +15,7 @@ public class ABLInit : MonoBehaviour
 {
 	InputController input;
 	GameData gameData;
+	Lang langBefore;
 
 	string pDataPath;
 	public bool bypassLangCheck = true;
@@ -40,6 +41,7 @@ public class ABLInit : MonoBehaviour
 		pDataPath = Application.persistentDataPath;
 		gameData = GameData.instance;
 
+		langBefore = gameData.lang;
 		gameData.lang = Lang.NULL;
 		PlayerPrefs.SetString("lang", string.Empty);
 		if (gameData.lang == Lang.NULL)
@@ -60,6 +62,13 @@ public class ABLInit : MonoBehaviour
 			
 			yield return null;
 		}
+		if(!string.IsNullOrEmpty(www.error)){
+			gameData.lang = langBefore;
+			gameData.WritePlayerPrefs();
+			this.gameObject.AddComponent<MainMenu>();
+			Destroy(this);
+			yield break;
+		}
 
 		string localPath = pDataPath + "/lang.xml";
 		string xmlString = www.text;
@@ -78,7 +87,7 @@ public class ABLInit : MonoBehaviour
 
 			CreateDirIfNotExist(pDataPath+"/"+currlang);
 			AudioClip clip = www.GetAudioClip();
-			Debug.Log("Loaded "+currlang+" "+langName+" "+clip.length);
+			Debug.Log("Loaded "+currlang+" "+langName+" "+(clip != null ? clip.length : 0));
 			if(clip != null)
 				langNames.Add(currlang, clip);
 			

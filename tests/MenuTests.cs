@@ -192,6 +192,11 @@ public class MenuTests
 	[Fact]
 	public void OnlineLanguageSetupListsTheServersLanguagesAndStoresTheChoice()
 	{
+		Host.HostMap["labs.example"] = "127.0.0.1:1"; // no language server: the menu comes all the same
+		ToMenu(false);
+		Assert.True(Play.WaitFor("speech_nouveaujeu", 10));
+		Assert.Equal(Lang.EN, GameData.instance.lang);
+
 		using var server = Backend();
 		ToMenu(false);
 		Assert.True(Play.WaitFor("Francais", 10));
