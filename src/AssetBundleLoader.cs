@@ -277,7 +277,7 @@ public class AssetBundleLoader : MonoBehaviour
 			return !up ? getAssetBundlePath() : getAssetBundlesRootFolderPath();
 		}
 
-		return !up ? Application.persistentDataPath + "/assetbundles/"+assetBundlesVersion : Application.persistentDataPath + "/assetbundles";
+		return !up ? Application.persistentDataPath + "/assetbundles/"+assetBundlesVersion+"/" : Application.persistentDataPath + "/assetbundles";
 	}
 
 	public string getStreamingAssetsPath(bool forceFilePrefix = false)

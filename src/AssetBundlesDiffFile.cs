@@ -47,7 +47,7 @@ public class AssetBundlesDiffFile : ScriptableObject {
 					} else if (newDiff.diffType == AssetBundleDiff.AssetBundleDiffType.NEW) {
 						newDiffs.Add(newDiff.Clone());
 					} else if (newDiff.diffType == AssetBundleDiff.AssetBundleDiffType.UNCHANGED) {
-						newDiffs.Add(newDiff.Clone());
+						newDiffs.Add(oldDiff.diffType == AssetBundleDiff.AssetBundleDiffType.MODIFIED ? oldDiff.Clone() : newDiff.Clone());
 					}
 					
 					foundInOldFile = true;

@@ -54,9 +54,10 @@ public class SoundDescription{
 		return base.ToString();
 	}
 	public static SoundDescription Clone(SoundDescription from){
-		return new SoundDescription(from.name, from.relpath, from.path, from.ext)
+		return new SoundDescription(from.name, from.relpath, resPath + from.relpath + from.path, from.ext)
 		{
 			category = from.category,
+			type = from.type,
 			group = from.group,
 			defaultVolume = from.defaultVolume,
 			forcedDuration = from.forcedDuration,

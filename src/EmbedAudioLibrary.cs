@@ -46,7 +46,7 @@ public class EmbedAudioLibrary : MonoBehaviour
         var n = s.name;
         if (soundByCategory.ContainsKey(c))
         {
-            soundByCategory.Remove(c);
+            soundByCategory[c].Remove(s);
         }
         if (soundByName.ContainsKey(n))
         {

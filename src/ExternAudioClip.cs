@@ -35,7 +35,7 @@ public class ExternAudioClip
     public string getKey() {
        string retour = null;
        if (m_extern) {
-				    m_externData.Get(m_externDataKey, out retour);
+				    if (m_externData != null) m_externData.Get(m_externDataKey, out retour);
 			} else {
 				    retour = m_defaultAudioClipPath + "(default)";
 			}
@@ -121,7 +121,7 @@ public class ExternAudioClip
 				return null;
 			} else {
 				// In fixed mode the string is the clip object's name, not a path.
-				return a_source.m_fixedValue.name;					
+				return a_source.m_fixedValue != null ? a_source.m_fixedValue.name : null;					
 			}
 		}
 }

@@ -324,6 +324,9 @@ public class HeroTests
 		Assert.Null(AudioManager.instance.getSoundByName("birds"));
 		library.SetActive(true);
 		Assert.NotNull(AudioManager.instance.getSoundByName("birds"));
+		var grass = AudioManager.instance.getSoundByName("step_grass_1").description;
+		var copy = SoundDescription.Clone(grass);
+		Assert.Equal((grass.path, grass.type), (copy.path, copy.type));
 	}
 
 	[Fact]

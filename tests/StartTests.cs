@@ -77,5 +77,30 @@ public class StartTests
 		Assert.Equal(new[] { "level1.commun", "level1.en" }, Directory.GetFiles(root + "1.0").Select(Path.GetFileName).OrderBy(n => n));
 		Assert.Equal("0.9/level1.commun", File.ReadAllText(root + "1.0/level1.commun"));
 		Assert.Equal("1.0/level1.en", File.ReadAllText(root + "1.0/level1.en"));
+
+		// A bundle modified in a version between the two is not taken as unchanged since the older one.
+		var sum = ScriptableObject.CreateInstance<AssetBundlesDiffFile>();
+		sum.diffs = new List<AssetBundleDiff>();
+		foreach (var type in new[] { AssetBundleDiff.AssetBundleDiffType.NEW, AssetBundleDiff.AssetBundleDiffType.MODIFIED, AssetBundleDiff.AssetBundleDiffType.UNCHANGED })
+		{
+			var diff = ScriptableObject.CreateInstance<AssetBundlesDiffFile>();
+			diff.diffs = new List<AssetBundleDiff> { new AssetBundleDiff { assetBundleName = "level1.en", diffType = type } };
+			sum = AssetBundlesDiffFile.Concat(sum, diff);
+		}
+		Assert.Equal(AssetBundleDiff.AssetBundleDiffType.MODIFIED, sum.diffs.Single().diffType);
+	}
+
+	[Fact]
+	public void ALibraryKeepsTheRestOfACategoryAndAClipWithoutItsClipHasNoName()
+	{
+		Play.Start();
+		Host.Step();
+		var library = GameObject.Find("Sounds Generic").GetComponent<EmbedAudioLibrary>();
+		EmbedAudioClip wind1 = new EmbedAudioClip { name = "wind_1", category = "wind" }, wind2 = new EmbedAudioClip { name = "wind_2", category = "wind" };
+		library.Add(wind1);
+		library.Add(wind2);
+		library.Remove(wind1);
+		Assert.Same(wind2, library.getRandomSoundByCategory("wind"));
+		Assert.Null((string)new ExternAudioClip { m_defaultAudioClipPath = "Audio/intro.wav" });
 	}
 }
