@@ -190,9 +190,9 @@ public class ABLInit : MonoBehaviour
 			yield return null;
 		}
 	}
-	public Coroutine PlaySound(Sound s, AudioSource source, System.Action onComplete = null, float v = 1){
+	public Coroutine PlaySound(Sound s, AudioSource source, System.Action onComplete = null, float v = -1){
 		if(s != null){
-			s.playOneShot(source);
+			s.playOneShot(source, v);
 			return StartCoroutine(WaitForSoundEnd(s.audioClip.length < 0.1f ? 1f : s.audioClip.length, onComplete));
 		}
 		return null;

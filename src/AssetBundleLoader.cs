@@ -124,6 +124,7 @@ public class AssetBundleLoader : MonoBehaviour
 			{
 				Debug.LogError("[AssetBundleLoader] exception on www.get_assetBundle() : " + e.Message);
 			}
+			www.Dispose();
 			if (assetBundle != null)
 			{
 				string[] assetNames = assetBundle.GetAllAssetNames();

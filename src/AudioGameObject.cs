@@ -219,7 +219,7 @@ public class AudioGameObject : MonoBehaviour
                 disabled = true;
                 volume = 0.0f;
 
-                insideDistance = false;
+                insideDistance = true;
             }
             else if (sqrDist < sqrDisableDistance)
             {
@@ -228,7 +228,7 @@ public class AudioGameObject : MonoBehaviour
                 disabled = false;
                 volume = baseVolume;
 
-                insideDistance = true;
+                insideDistance = false;
             }
 
             lastSqrDist = sqrDist;
@@ -348,7 +348,7 @@ public class AudioGameObject : MonoBehaviour
         yield return null;
     }
 
-    public Coroutine PlaySound(string soundName, System.Action onComplete = null, float v = 1.0f)
+    public Coroutine PlaySound(string soundName, System.Action onComplete = null, float v = -1f)
     {
         Sound sound = AudioManager.instance.getRandomSoundByCategory(soundName);
 
@@ -356,7 +356,7 @@ public class AudioGameObject : MonoBehaviour
         {
             isPlayingSound = true;
 
-            sound.playOneShot(_audioSource);
+            sound.playOneShot(_audioSource, v);
 
             return StartCoroutine(WaitForSoundEnd(sound, onComplete));
         }

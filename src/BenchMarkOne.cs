@@ -149,7 +149,7 @@ public class BenchMarkOne : MonoBehaviour
 
 		
 
-		float angle = 360 / numSources;
+		float angle = 360f / numSources;
 
 		for(int i = 0; i < sources.Count; i ++ )
 		{

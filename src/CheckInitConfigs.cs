@@ -94,6 +94,7 @@ public class CheckInitConfigs : MonoBehaviour {
 		Debug.Log("lastupdate.txt url : " + urlToTestText);
 		Debug.Log("lastupdate.txt : " + wwwTest.text);
 		Debug.Log("downloadIsRequired : " + downloadIsRequired);
+		wwwTest.Dispose();
 
 		// if not changing language, then set the ILC lang to system lang
 		if(!changeLanguage) {
@@ -492,7 +493,7 @@ public class CheckInitConfigs : MonoBehaviour {
 		while(loadingQueue.Count > 0){
 			AssetDesc asset = loadingQueue[0];
 
-			object[] progress = new object[]{ 0, false };
+			object[] progress = new object[]{ 0f, false };
 			// while not done with progress and no errors
 			float filesSoFar = totalCount - loadingQueue.Count;
 
