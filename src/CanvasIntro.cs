@@ -120,6 +120,7 @@ public class CanvasIntro : MonoBehaviour, ISerializationCallbackReceiver {
                 image.color = color;
                 yield return null;
             }
+            color.a = 1;
             image.color = color;
 
             if (onChange != null)
@@ -213,12 +214,13 @@ public class CanvasIntro : MonoBehaviour, ISerializationCallbackReceiver {
 
     public void OnAfterDeserialize()
     {
-        // Runs only when the array was never stored; it then gets one entry per image, each set to
-        // stayTime.
-        if (m_stayTimeArray == null)
+        // Runs when the array was never stored or is shorter than the image list; it then gets one
+        // entry per image, the stored ones kept and the others set to stayTime.
+        if (m_stayTimeArray == null || m_stayTimeArray.Length < images.Length)
         {
-            m_stayTimeArray = new float[images.Length];
-            for (int i = 0; i < images.Length; i++)
+            int stored = m_stayTimeArray == null ? 0 : m_stayTimeArray.Length;
+            Array.Resize(ref m_stayTimeArray, images.Length);
+            for (int i = stored; i < images.Length; i++)
             {
                 m_stayTimeArray[i] = stayTime;
             }

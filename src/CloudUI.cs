@@ -150,6 +150,7 @@ public class CloudUI : MonoBehaviour
 		{
 			float t = elapsed/duration;
 			col.b = col.g = Mathf.Lerp(0f , 1f, t);
+			cloud1.color = cloud2.color = col;
 			
 			yield return null;
 		}

@@ -28,7 +28,7 @@ public class Credits : GameState
 		}
 
 		if (dialogCredits == null) {
-			dialogCredits = GameObject.Find ("Dialog credits").GetComponent<DialogueSequence> ();
+			dialogCredits = GameObject.Find ("Dialog credits")?.GetComponent<DialogueSequence> ();
 			if (dialogCredits == null) {
 				return;
 			}

@@ -496,7 +496,7 @@ public class GameController: MonoBehaviour {
                 if (gameData.stats.lives >= gameData.heroDefaultStats.lives)
                     gameData.stats.lives = gameData.heroDefaultStats.lives;
 
-				lastTime = gameData.lastLivesAddedTime = currentTime;
+				lastTime = gameData.lastLivesAddedTime = lastTime + numLives * (double)lifeInterval;
                 gameData.WriteFULLStats();
 			}
 		}
@@ -974,7 +974,7 @@ public class GameController: MonoBehaviour {
 	{
 		joystick.activated = value;
 		joystick.visible = value;
-        controlsStopped = value;
+        controlsStopped = !value;
     }
 	
 	private bool controlsStopped = false;
@@ -1133,7 +1133,8 @@ public class GameController: MonoBehaviour {
 		}
 		gameData = null;
 		
-		Hero.current.OnDeath -= handleHeroDeath;
+		if (Hero.current != null)
+			Hero.current.OnDeath -= handleHeroDeath;
 		Hero.onAreaEnter -= handleAreaEnter;
 		Hero.onAreaExit -= handleAreaExit;
 

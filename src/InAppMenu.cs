@@ -544,7 +544,7 @@ public class InAppMenu : MonoBehaviour {
 	protected Sound getSoundByName(string name)
 	{
 		foreach (Sound sound in menuSounds) {
-			if(sound.description.name == name)
+			if(sound != null && sound.description.name == name)
 				return sound;
 		}
 		return null;

@@ -200,6 +200,7 @@ public class InputController : MonoBehaviour
             RemoveAction(InputActionName.TURN_RIGHT);
             RemoveAction(InputActionName.WALK);
             RemoveAction(InputActionName.RUN);
+            lastJoystickValue = currentJoystickValue = null;
         }
     }
 
@@ -439,7 +440,8 @@ public class InputController : MonoBehaviour
             if (action.name == actionName)
             {
                 action.phase = InputPhase.END;
-                action.value = time < 0 ? 0 : time;
+                action.time = time < 0 ? 0 : time;
+                action.value = value;
                 ActionEndFilter(actionName);
                 return;
             }
@@ -707,7 +709,7 @@ public class InputController : MonoBehaviour
 
                 swipeVel = (t.deltaPosition) / t.deltaTime;
 
-                if (swipeVec.sqrMagnitude >= minSwipeLength && swipeVel.sqrMagnitude > 1000f * 1000f && validateSwipe(swipeVec, accTime))
+                if (swipeVec.sqrMagnitude >= minSwipeLength * minSwipeLength && swipeVel.sqrMagnitude > 1000f * 1000f && validateSwipe(swipeVec, accTime))
                 { // min speed
 
                     ended = true;

@@ -16,18 +16,18 @@ public class JoystickCaptureTest : MonoBehaviour {
 	void Update () {
 		// Iterate over every joystick and output the id of every key pressed
 		foreach (string name in joystickNames) {
-			try {	
-				float v;
-				foreach (string a in axes)
-				{
+			float v;
+			foreach (string a in axes)
+			{
+				try {
 					if ((v = Input.GetAxis(name+" "+a+" axis")) != 0)
 					{
 						Debug.Log ("[Joystic Capture (Down)] "+ name + " "+a+" axis :" +v);
 					}
 				}
-			}
-			catch (Exception) {
-				// do nothing, likely to have dur some invalid names
+				catch (Exception) {
+					// do nothing, likely to have dur some invalid names
+				}
 			}
 			for (int i=0; i<30; ++i) {
 				try {

@@ -409,6 +409,7 @@ public class MainMenu : MonoBehaviour {
 			}
 			game.UpdateLifeCounter(false);
 		};
+		menuTree.root.GetChildByName("parametres").AddChild(menuChildNode);
 
 		menuChildNode = new TreeNode { name = "screen" };
 		menuChildNode.onSelect = delegate(TreeNode node) {			
@@ -1017,7 +1018,7 @@ public class MainMenu : MonoBehaviour {
 	private int CountMenuSoundsDesc() {
 		int count = 0;
 		foreach(Sound sound in menuSounds) {
-			if (sound.description != null)
+			if (sound != null && sound.description != null)
 				count++;
 		}
 		return count;
@@ -1025,7 +1026,7 @@ public class MainMenu : MonoBehaviour {
 
 	protected Sound getSoundByName(string name) {
 		foreach(Sound s in menuSounds) {
-			if (s.description.name == name) {
+			if (s != null && s.description.name == name) {
 				if(s.audioClip != null){
 					return s;
 

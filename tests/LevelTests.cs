@@ -175,7 +175,6 @@ public class LevelTests
 		Host.Step();
 		Assert.NotEqual(uv, clouds.cloud1.uvRect);
 		Hero.current.ReceiveHit(new CharacterCombatStats { attack = 1 }, false);
-		Host.Step();
 		Assert.Equal(0, clouds.cloud2.color.g);
 		Host.Run(0.3f);
 		Assert.Equal(white, clouds.cloud2.color);

@@ -61,6 +61,40 @@ public class MenuTests
 		Assert.Equal("retour speech_parametres", Play.Said);
 	}
 
+	// A sound missing from the menu's libraries is skipped; an entry whose children are all hidden validates as a leaf.
+	[Fact]
+	public void AMissingSoundOrHiddenChildrenLeaveTheMenuWorking()
+	{
+		Play.Fresh();
+		PlayerPrefs.SetString("lang", "EN");
+		PlayerPrefs.SetInt("firstLoadDone", 1);
+		Host.LoadScene(Scenes.First);
+		Assert.True(Host.RunUntil(() => GameObject.Find("ABLInit"), 30));
+		var sounds = AudioManager.instance;
+		var speech = sounds.getSoundCategoryList("speech");
+		speech.Remove(sounds.getSoundByName("droite-gauche"));
+		sounds.soundByName.Remove("droite-gauche");
+		speech.Remove(sounds.getSoundByName("selection")); // in another category, so found only among the sounds the menu adds
+		Play.Mark();
+		Assert.True(Play.WaitFor("speech_nouveaujeu", 30));
+		Assert.True(Play.Heard("selection"));
+		Play.Mark();
+		Play.Press("left");
+		Assert.True(Play.WaitFor("speech_quitter", 3));
+
+		var tree = new datastructure.TreeStructure();
+		var entry = new datastructure.TreeNode { name = "entry" };
+		bool validated = false;
+		entry.onValidate = node => validated = true;
+		tree.root.AddChild(entry);
+		entry.AddChild(new datastructure.TreeNode { name = "hidden" });
+		tree.Hide("hidden");
+		tree.Down();
+		tree.Down();
+		Assert.Same(entry, tree.currentNode);
+		Assert.True(validated);
+	}
+
 	[Fact]
 	public void StoreRefusesTheUnpaidPurchaseAndReturnsToTheMenu()
 	{

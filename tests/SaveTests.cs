@@ -136,12 +136,15 @@ public class SaveTests
 		Assert.Equal(0.1f, Host.Sounds.Last(s => s.clip == "speech_volume").volume, 3);
 		Say("right", "vibrationOff");
 		Say("return", "vibrationOn");
+		Say("right", "notifOff");
+		Say("return", "notifOn");
 		Say("right", "screenOff");
 		Say("return", "screenOn");
 		Assert.True(GameController.current.screenHider.activeSelf);
 
 		ToMenu(dir);
 		Assert.False(GameData.instance.vibration);
+		Assert.False(GameData.instance.notification);
 		Assert.False(GameData.instance.screen);
 		Say("right", "langue");
 		Say("return", "langue_en");

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class StartTests
@@ -44,6 +46,20 @@ public class StartTests
 		Assert.DoesNotContain("langue", Play.Said);
 		Assert.DoesNotContain("present", Play.Said);
 		Assert.True(Play.Heard("chargement_fr"));
+	}
+
+	// Each slide is whole once faded in; stay times stored for fewer slides than the intro shows do not halt it.
+	[Fact]
+	public void TheIntroShowsEachSlideWholeAndPlaysOnWithFewerStayTimesThanSlides()
+	{
+		StartAgainInFrench();
+		var intro = GameObject.Find("CanvasIntro").GetComponent<CanvasIntro>();
+		typeof(CanvasIntro).GetField("m_stayTimeArray", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(intro, new[] { 2f });
+		intro.OnAfterDeserialize(); // as the engine does once it has read the stored fields
+		Assert.True(Play.WaitFor("present", 10));
+		Assert.Equal(1, GameObject.Find("presentent").GetComponent<Image>().color.a);
+		Assert.True(Play.WaitFor("partenaires", 10));
+		Assert.True(Play.WaitFor("bienvenue", 30));
 	}
 
 	[Fact]

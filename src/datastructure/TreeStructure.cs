@@ -50,7 +50,7 @@ namespace datastructure
 
         public bool isLeaf
         {
-            get { return children.Count == 0; }
+            get { return NumChildren() == 0; }
         }
 
 
