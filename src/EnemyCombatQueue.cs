@@ -398,11 +398,12 @@ public class EnemyCombatQueue : MonoBehaviour
 					currentSequenceItem = localSeq[currentSequenceItemIndex];
 				}
 				
-				currentCombatStepType = currentSequenceItem.step;
-				
 				if(currentSequenceItem == null){
+						currentSequenceItemContinue = true;
 						continue;
 				}
+				currentCombatStepType = currentSequenceItem.step;
+				
 				if(currentSequenceItem.step == CombatSequenceStepType.RIPOSTE){
 					playedOnce = true;
 				}
@@ -542,6 +543,7 @@ public class EnemyCombatQueue : MonoBehaviour
 							playedOnce = false;
 					} else if(currentCombatStepType == CombatSequenceStepType.CYCLE) {
 							currentQueueItemIndex++;
+							currentSequenceItemIndex = 0;
 							//extra cycle nightmare
 							localElements.Add (currentCombatQueueElement);
 							while(localElements[currentQueueItemIndex].cycleWithPreviousEnemy && currentQueueItemIndex < localElements.Count - 1){

@@ -39,7 +39,8 @@ public class EnemyCombatSequence : MonoBehaviour
             {
                 Debug.LogError("[EnemyCombatSequence] Couldn't find " + resourceAssetPath);
             }
-            Resources.UnloadAsset(asset);
+            if (asset)
+                Resources.UnloadAsset(asset);
 
             if (LangConfig.instance != null)
             {
@@ -121,6 +122,12 @@ public class EnemyCombatSequence : MonoBehaviour
                 stepDelay = item.stepDelay,
                 hitCount = item.hitCount,
                 maxHitPushback = item.maxHitPushback,
+                sound = item.sound,
+                noDirectionForSound = item.noDirectionForSound,
+                stepUniqueID = item.stepUniqueID,
+                m_delay = item.m_delay,
+                m_duration = item.m_duration,
+                m_stepDelay = item.m_stepDelay,
                 stepCategory = CombatSequenceStepCategory.ACTION
             });
         }
@@ -143,6 +150,12 @@ public class EnemyCombatSequence : MonoBehaviour
             newItem.stepDelay = item.stepDelay;
             newItem.hitCount = item.hitCount;
             newItem.maxHitPushback = item.maxHitPushback;
+            newItem.sound = item.sound;
+            newItem.noDirectionForSound = item.noDirectionForSound;
+            newItem.stepUniqueID = item.stepUniqueID;
+            newItem.m_delay = item.m_delay;
+            newItem.m_duration = item.m_duration;
+            newItem.m_stepDelay = item.m_stepDelay;
             newItem.stepCategory = CombatSequenceStepCategory.REACTION;
             reactionList.Add(newItem);
         }

@@ -109,6 +109,31 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void ABanditWithoutAHurtStepFightsOnAndACycleBringsTheNextInFromHisFirstStep()
+	{
+		Play.ToLevel();
+		var seq = GameObject.Find("Bandit Sequence").GetComponent<EnemyCombatSequence>();
+		seq.reactionList.RemoveAll(r => r.step == CombatSequenceStepType.HURT);
+		IntoCombat();
+		Assert.True(Play.WaitFor("bandit_attack", 10));
+		Play.Press("up");
+		Assert.True(Play.Heard("blake_hit"));
+		Play.Mark();
+		Assert.True(Play.WaitFor("bandit_attack", 10));
+
+		Play.ToLevel();
+		seq = GameObject.Find("Bandit Sequence").GetComponent<EnemyCombatSequence>();
+		seq.activeCombatSequenceList.Insert(0, new EnemyCombatSequenceItem { step = CombatSequenceStepType.SOUND, sound = "birds", duration = 0.5f });
+		seq.activeCombatSequenceList.Insert(2, new EnemyCombatSequenceItem { step = CombatSequenceStepType.CYCLE, duration = 0.5f });
+		GameObject.Find("Combat Queue").GetComponent<EnemyCombatQueue>().elements[1].sequence = EnemyCombatSequence.Clone(seq, new GameObject("Second Bandit Sequence"));
+		IntoCombat();
+		Assert.True(Play.WaitFor("bandit_death", 10)); // the first bandit steps aside for the second
+		Play.Mark();
+		Assert.True(Host.RunUntil(() => Play.Heard("bandit_intro") || Play.Heard("bandit_arm"), 10));
+		Assert.True(Play.Heard("birds") && Play.Heard("bandit_intro"));
+	}
+
+	[Fact]
 	public void AnAttackThroughAnOpenGuardCostsHpAndAHeldShieldNone()
 	{
 		Play.ToLevel();
@@ -272,6 +297,14 @@ public class HeroTests
 		Assert.True(Play.WaitFor("tree_talk", 1));
 		Assert.Equal(1, louise.stateLock);
 		Host.Run(1.5f);
+		Assert.Equal(0, louise.stateLock);
+		var unplayed = new GameObject("Unplayed talk").AddComponent<DialogueSequence>();
+		talk.StartDialogue();
+		Object.Destroy(unplayed.gameObject);
+		Host.Step();
+		Assert.Equal(1, louise.stateLock);
+		Object.Destroy(talk.gameObject);
+		Host.Step();
 		Assert.Equal(0, louise.stateLock);
 
 		var cine = Area<CinematicTrigger>("Cinematic");
