@@ -4,6 +4,7 @@ public class CheckPointEnd : MonoBehaviour {
 
 	public CheckPoint[] checkpoints;
 	private int counter;
+	private System.Collections.Generic.List<CheckPoint> validated = new System.Collections.Generic.List<CheckPoint>();
 	private bool triggered;
 
 
@@ -19,7 +20,8 @@ public class CheckPointEnd : MonoBehaviour {
 
 		Debug.Log(checkpoint.ToString() + " is done. ");
 
-		counter++;
+		if(!validated.Contains(checkpoint)) validated.Add(checkpoint);
+		counter = validated.Count;
 		if(!triggered && checkpoints != null && counter >= checkpoints.Length){
 			// send end signal
 			gameObject.SendMessage("OnCheckPointEnd", null, SendMessageOptions.DontRequireReceiver);

@@ -27,6 +27,7 @@ public class DialogueSequence : MonoBehaviour
 
     public bool stopUsingCheckpoint;
     public CheckPoint checkpointStop;
+    private bool lockedLouise;
 
     void Start()
     {
@@ -63,7 +64,9 @@ public class DialogueSequence : MonoBehaviour
             louiseCantTalk = true;
 
             Louise.current.currentState = Louise.States.Idle;
-            Louise.current.stateLock++;
+            if (!lockedLouise)
+                Louise.current.stateLock++;
+            lockedLouise = true;
             if (Louise.current.audioSource != null)
             {
                 Louise.current.audioSource.Stop();
@@ -98,19 +101,22 @@ public class DialogueSequence : MonoBehaviour
         louiseCantTalk = false;
         running = false;
         current = null;
-        if (!louiseCanTalk && Louise.current != null)
+        if (lockedLouise && Louise.current != null)
         {
             Louise.current.stateLock--;
+            lockedLouise = false;
         }
         playCount = playCountNoPostDelay = 0;
     }
 
     void OnDestroy()
     {
-        if (!louiseCanTalk && !isDone && Louise.current)
+        if (lockedLouise && Louise.current)
         {
             Louise.current.stateLock--;
         }
+        if (current != this)
+            return;
         louiseCantTalk = false;
         running = false;
         current = null;
@@ -195,9 +201,10 @@ public class DialogueSequence : MonoBehaviour
         {
             isDone = true;
         }
-        if (!louiseCanTalk && Louise.current != null)
+        if (lockedLouise && Louise.current != null)
         {
             Louise.current.stateLock--;
+            lockedLouise = false;
         }
         louiseCantTalk = false;
     }

@@ -36,6 +36,14 @@ public class LevelTests
 		Play.Mark();
 		Play.Press("space");
 		Assert.True(Play.WaitFor("louise_wait", 2));
+
+		var path = Waypoints.currentLouiseWaypoint;
+		var ahead = path.herowp; // the hero's place 4 m ahead on the path, as a share of the whole path
+		Assert.Equal((ahead.line.accDistance + ahead.lineTime * ahead.line.distance) * path.invWaypointsDistance, ahead.totalTime, 3);
+		var stray = Go("Stray").AddComponent<WayPoint>();
+		path.waypoints.Add(new WayPointItem { wp = stray, waypointObject = stray.gameObject });
+		path.RefreshList();
+		Assert.DoesNotContain(path.waypoints, w => !w.waypointObject);
 	}
 
 	[Fact]
@@ -144,6 +152,8 @@ public class LevelTests
 		Play.Fresh();
 		var a = Go("A").AddComponent<CheckPoint>();
 		var b = Go("B", false).AddComponent<CheckPoint>();
+		var again = Go("Again").AddComponent<CheckPoint>();
+		again.enableMultipleActivation = true;
 		a.children = new[] { b };
 		b.component = a;
 		b.propertyName = "children";
@@ -151,11 +161,13 @@ public class LevelTests
 		b.checkForComponentValue = true;
 		b.gameObject.SetActive(true);
 		var endGo = Go("End");
-		endGo.AddComponent<CheckPointEnd>().checkpoints = new[] { a, b };
+		endGo.AddComponent<CheckPointEnd>().checkpoints = new[] { a, b, again };
 		var cine = endGo.AddComponent<CinematicTrigger>();
 		Host.Step();
 		a.OnCheckPointDone();
 		a.OnCheckPointDone();
+		again.OnCheckPointDone();
+		again.OnCheckPointDone();
 		Host.Step();
 		Assert.False(b.isActivated);
 		Assert.False(cine.canTrigger);
