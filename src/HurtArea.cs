@@ -97,6 +97,7 @@ public class HurtArea : MonoBehaviour
 	{
 		if(active)
 		{
+			touchingColliders.RemoveAll(c => c == null);
 			foreach(Collider c in touchingColliders)
 				Stay(c);
 		}

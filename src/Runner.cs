@@ -963,6 +963,7 @@ public class Runner : MonoBehaviour
 		}
 		
 		running = false;
+		protectionActive = false;
 		
 		h.transform.parent = previousHparent;
 		
@@ -980,7 +981,7 @@ public class Runner : MonoBehaviour
 
 	private bool boatInertiaRunning = false;
 
-	void onDestroy()
+	void OnDestroy()
 	{
 		Stop();
 		current = null;

@@ -388,7 +388,7 @@ public class Waypoints : MonoBehaviour
 				float invPercentOfLineDistance = n.distance - (l - curLinesDistance);
 				wpd.line = n;
 				wpd.lineTime = 1f - (invPercentOfLineDistance * n.invDistance);
-				wpd.totalTime = (wpd.line.accDistance + invPercentOfLineDistance) * invWaypointsDistance;
+				wpd.totalTime = (wpd.line.accDistance + (l - curLinesDistance)) * invWaypointsDistance;
 				wpd.to = Vector3.Lerp (n.p0, n.p1, wpd.lineTime);
 				return wpd;
 			}
@@ -418,6 +418,7 @@ public class Waypoints : MonoBehaviour
 				DestroyImmediate (w.waypointObject);
 			}
 		}
+		waypoints.RemoveAll (item => item.waypointObject == null);
 		
 		MakeLines ();
 	}
@@ -489,7 +490,6 @@ public class Waypoints : MonoBehaviour
 				wpl.w1.wpi = w;
 
 				waypointsDistance += wpl.distance;
-				wpl.time = wpl.distance * invWaypointsDistance;
 				wpl.order = idx;
 				idx++;
 				
@@ -505,6 +505,7 @@ public class Waypoints : MonoBehaviour
 		{
 			w.accDistance = dd;
 			w.accTime = dd * invWaypointsDistance;
+			w.time = w.distance * invWaypointsDistance;
 			dd += w.distance;
 		}
 		
