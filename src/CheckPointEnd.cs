@@ -4,7 +4,7 @@ public class CheckPointEnd : MonoBehaviour {
 
 	public CheckPoint[] checkpoints;
 	private int counter;
-	private System.Collections.Generic.List<CheckPoint> validated = new System.Collections.Generic.List<CheckPoint>();
+	private System.Collections.Generic.HashSet<CheckPoint> validated = new System.Collections.Generic.HashSet<CheckPoint>();
 	private bool triggered;
 
 
@@ -20,8 +20,7 @@ public class CheckPointEnd : MonoBehaviour {
 
 		Debug.Log(checkpoint.ToString() + " is done. ");
 
-		if(!validated.Contains(checkpoint)) validated.Add(checkpoint);
-		counter = validated.Count;
+		if(validated.Add(checkpoint)) counter++;
 		if(!triggered && checkpoints != null && counter >= checkpoints.Length){
 			// send end signal
 			gameObject.SendMessage("OnCheckPointEnd", null, SendMessageOptions.DontRequireReceiver);
