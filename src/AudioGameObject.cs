@@ -167,7 +167,7 @@ public class AudioGameObject : MonoBehaviour
 
         if (LangConfig.instance != null)
         {
-            ExternAudioClipData data = LangConfig.instance.currentAudioClipData as ExternAudioClipData;
+            ExternAudioClipData data = LangConfig.instance.currentAudioClipData;
 
             if (audioClip != null)
                 audioClip.setExternData(data);

@@ -35,7 +35,7 @@ public class XMLNode : Hashtable
 			object ret;
 			if (isInList)
 			{
-				node = (XMLNode)nodeList[Int32.Parse((string)p[i])];
+				node = (XMLNode)nodeList[Int32.Parse(p[i])];
 				ret = node;
 				isInList = false;
 			}
@@ -46,7 +46,7 @@ public class XMLNode : Hashtable
 				ret = node[p[i]];
 				
 				if (ret is ArrayList) {
-					nodeList = (XMLNodeList)(ret as ArrayList);
+					nodeList = (XMLNodeList)ret;
 					isInList = true;
 				}
 				else
