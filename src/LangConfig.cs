@@ -135,8 +135,8 @@ public class LangConfig : MonoBehaviour
 			Debug.LogWarning("[LangConfig] using lang " + langExt);		
 		}
 
-        ExternAudioClipData eacd = (ExternAudioClipData)getCurrentAudioClipData(langExt);
-        ExternFloatData efd = (ExternFloatData)getCurrentFloatData(langExt);
+        getCurrentAudioClipData(langExt);
+        getCurrentFloatData(langExt);
     }
 }
 
