@@ -628,7 +628,7 @@ public class CheckInitConfigs : MonoBehaviour {
 			game.gameData.firstLoadDone = true;
 
 			// send lang choice event
-			game.analytics.SendEvent("game.lang", "using", game.gameData.lang.ToString(),null, null, null, null, null, null, null, null);
+			game.analytics.SendEvent("game.lang", "using", game.gameData.lang.ToString());
 			GAnalytics.gua.sendEventHit("lang", "using", game.gameData.lang.ToString(), -1);
 
 			// save gameData if edited
