@@ -120,7 +120,7 @@ public class AudioGameObject : MonoBehaviour
     protected float lastVolume = 1.0f;
     protected float lastSqrDist = -1f;
 
-    protected bool _insideDistance = false;
+    protected bool _outsideDistance = false;
     protected IEnumerator fadeCoroutine = null;
 
     protected List<LowPassCoroutinesDescriptor> LowPassCoroutines = new List<LowPassCoroutinesDescriptor>();
@@ -219,7 +219,7 @@ public class AudioGameObject : MonoBehaviour
                 disabled = true;
                 volume = 0.0f;
 
-                insideDistance = true;
+                outsideDistance = true;
             }
             else if (sqrDist < sqrDisableDistance)
             {
@@ -228,7 +228,7 @@ public class AudioGameObject : MonoBehaviour
                 disabled = false;
                 volume = baseVolume;
 
-                insideDistance = false;
+                outsideDistance = false;
             }
 
             lastSqrDist = sqrDist;
@@ -241,20 +241,20 @@ public class AudioGameObject : MonoBehaviour
             volume = 0.0f;
 
             float sqrDist = (transform.position - Hero.current.transform.position).sqrMagnitude;
-            insideDistance = sqrDist > sqrDisableDistance;
+            outsideDistance = sqrDist > sqrDisableDistance;
         }
     }
 
-    public bool insideDistance {
+    public bool outsideDistance {
 
         get {
-            return _insideDistance;
+            return _outsideDistance;
         }
         set {
 
-            if(_insideDistance != value) {
+            if(_outsideDistance != value) {
 
-                if (_insideDistance) {
+                if (_outsideDistance) {
 
                     FadeInToActivate();
                 }
@@ -264,7 +264,7 @@ public class AudioGameObject : MonoBehaviour
                 }
             }
 
-            _insideDistance = value;
+            _outsideDistance = value;
         }
     }
 
@@ -274,7 +274,7 @@ public class AudioGameObject : MonoBehaviour
         if (disableByDistance && Hero.current != null)
         {
             float sqrDist = (transform.position - Hero.current.transform.position).sqrMagnitude;
-            insideDistance = sqrDist > sqrDisableDistance;
+            outsideDistance = sqrDist > sqrDisableDistance;
         }
     }
 
