@@ -340,7 +340,6 @@ public class GameController: MonoBehaviour {
 		gameData.ReadFULLStats ();
 		RefreshScreenHider ();
 		SpawnPoint a = SpawnPoint.current;
-        a = SpawnPoint.current;
         if (a == null)
         {
             return;
