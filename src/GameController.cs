@@ -339,16 +339,16 @@ public class GameController: MonoBehaviour {
 	public void setupHeroAtSpawn() {
 		gameData.ReadFULLStats ();
 		RefreshScreenHider ();
-		SpawnPoint a = SpawnPoint.current;
-        if (a == null)
+		SpawnPoint spawnPoint = SpawnPoint.current;
+        if (spawnPoint == null)
         {
             return;
         }
-        GameObject b = a.gameObject;
-		if(b==null) 
+        GameObject spawnObject = spawnPoint.gameObject;
+		if(spawnObject==null) 
 			Debug.Log("No Spawn found.");
-		Hero.current.transform.position = b.transform.position;
-		Hero.current.transform.rotation = b.transform.rotation;	
+		Hero.current.transform.position = spawnObject.transform.position;
+		Hero.current.transform.rotation = spawnObject.transform.rotation;	
 
 		handleAreaExit (currentArea);
 	}
