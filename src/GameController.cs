@@ -860,13 +860,13 @@ public class GameController: MonoBehaviour {
 				{
 					speedConfig = joystickForwardSpeedConfig.steps[2]; 
 					speedMultiplier = speedConfig.speed;
-					currentFPalier = 0;
+					currentFPalier = JoystickSteps.WALK;
 				}
 				else if (input.isDoing(InputActionName.RUN) != null) 
 				{
 					speedConfig = joystickForwardSpeedConfig.steps[0];
 					speedMultiplier = speedConfig.speed;
-					currentFPalier = 2;
+					currentFPalier = JoystickSteps.RUN;
 				}
 				else
 				{
