@@ -492,7 +492,7 @@ public class InputController : MonoBehaviour
 
     protected int _currentOnScreenTouches = -1;
 
-    protected List<InputAction> g = new List<InputAction>();
+    protected List<InputAction> endedActions = new List<InputAction>();
     protected bool update = true;
 
     public void UpdateActions()
@@ -512,7 +512,7 @@ public class InputController : MonoBehaviour
 
             if (action.phase >= InputPhase.ENDED)
             {
-                g.Add(action);
+                endedActions.Add(action);
             }
             else if (action.phase != InputPhase.ON)
             {
@@ -520,13 +520,13 @@ public class InputController : MonoBehaviour
             }
         }
 
-        foreach (InputAction action in g)
+        foreach (InputAction action in endedActions)
         {
             action.dispose();
             actions.Remove(action);
         }
 
-        g.Clear();
+        endedActions.Clear();
 
         foreach (ButtonAction bAction in buttonActions)
         {
