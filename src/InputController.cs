@@ -753,10 +753,7 @@ public class InputController : MonoBehaviour
         float dotUp = Vector2.Dot(swipeVec, Vector2.up);
         float dotRight = Vector2.Dot(swipeVec, Vector2.right);
 
-        float absDotUp = 0;
-        float absDotRight = 0;
-
-        if ((absDotUp = Mathf.Abs(dotUp)) > swipePrecision)
+        if (Mathf.Abs(dotUp) > swipePrecision)
         {
             if (dotUp > swipePrecision)
                 AddActionOnce(InputActionName.ATTACK_FRONT, 1f, -1);
@@ -765,7 +762,7 @@ public class InputController : MonoBehaviour
 
             return true;
         }
-        if ((absDotRight = Mathf.Abs(dotRight)) > swipePrecision)
+        if (Mathf.Abs(dotRight) > swipePrecision)
         {
             if (dotRight > swipePrecision)
                 AddActionOnce(InputActionName.ATTACK_RIGHT, 1f, -1);
@@ -839,8 +836,6 @@ public class InputController : MonoBehaviour
 
     void SetJoystickPalier(float y)
     {
-        JoystickSteps j = GameController.current.joystickForwardSpeedConfig;
-
         if (y > 0)
         {
             currentJoystickValue = GameController.current.GetForwardPalier(y);
