@@ -95,7 +95,7 @@ public class MainMenu : MonoBehaviour {
 
 			};
 
-		//		continuerメunode
+		//		continuer menu node
 		continuer = new TreeNode { name = "continuer" };
 		continuer.onSelect = delegate(TreeNode node) {
 			game.UpdateLifeCounter(false);
