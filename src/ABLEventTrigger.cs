@@ -24,8 +24,8 @@ public class ABLEventTrigger : MonoBehaviour
         {
             if (LangConfig.instance != null)
             {
-                item.m_forceClip.setExternData(LangConfig.instance.currentAudioClipData as ExternAudioClipData);
-                item.m_delay.setExternData(LangConfig.instance.currentFloatData as ExternFloatData);
+                item.m_forceClip.setExternData(LangConfig.instance.currentAudioClipData);
+                item.m_delay.setExternData(LangConfig.instance.currentFloatData);
             }
 
 

@@ -126,7 +126,7 @@ public class EnemyCombatQueue : MonoBehaviour
 		
 		if(copyStats){
 			currentEnemyStats = new EnemyStats(); //clear hp to 0 regarding currentQueueItemIndex
-			currentEnemyStats.copyFrom ((CharacterStats)currentCombatQueueElement.definitionData.stats);
+			currentEnemyStats.copyFrom (currentCombatQueueElement.definitionData.stats);
 		}
 		
 		Debug.Log ("[EnemyCombatQueue] Enemy " + currentCombatQueueElement.definitionData.enemyName + " " + currentQueueItemIndex);
