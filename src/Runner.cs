@@ -818,10 +818,8 @@ public class Runner : MonoBehaviour
 		}
 	}
 	
-	private IEnumerator ResetInstructionsPan(float f)
+	private IEnumerator ResetInstructionsPan(float panDuration)
 	{
-		float panDuration = f;
-		
 		float startTime = Time.realtimeSinceStartup;
 	
 		while(Time.realtimeSinceStartup - startTime < panDuration)

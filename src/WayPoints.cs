@@ -108,8 +108,7 @@ public class Waypoints : MonoBehaviour
 		if(isLouiseWaypoints)
 		{
 			currentLouiseWaypoint = this;
-			var n = waypoints.Count;
-			wpCheckedByHero = new bool[n];
+			wpCheckedByHero = new bool[waypoints.Count];
 			wpCheckedByHero[0] = true;
 		}
 	}
