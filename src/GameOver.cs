@@ -78,15 +78,15 @@ public class GameOver : MonoBehaviour {
 		game.StopControl();
 
 		// GA
-		string i = SceneConfig.currentFullSceneName;
+		string sceneName = SceneConfig.currentFullSceneName;
 		GameController.current.analytics.SendEvent("gameOver",
 		                                           "cause",gameOverGA,
-		                                           "scene",i);
+		                                           "scene",sceneName);
 		
 		GAnalytics.gua.sendAppScreenHit("gameOver");
-		if(i != null && i != string.Empty)
+		if(sceneName != null && sceneName != string.Empty)
 		{
-			GAnalytics.gua.sendEventHit("gameOver",i,gameOverGA);
+			GAnalytics.gua.sendEventHit("gameOver",sceneName,gameOverGA);
 		}
 
 		

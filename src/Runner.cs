@@ -319,8 +319,8 @@ public class Runner : MonoBehaviour
 		
 		Sound runningSound = AudioManager.instance.getRandomSoundByCategory(runningSoundCategory);
 		Sound runningLouiseSound = AudioManager.instance.getRandomSoundByCategory(runningLouiseSoundCategory);
-		bool running = runningSound != null;
-		if(running)
+		bool hasRunningSound = runningSound != null;
+		if(hasRunningSound)
 		{
 			sourceSteps.audioSource.clip = runningSound.audioClip;
 			sourceSteps.audioSource.loop = true;
@@ -498,7 +498,7 @@ public class Runner : MonoBehaviour
 							inertia = true;
 							paddleArm = true;
 							PlaySound(jumpSoundCategory, h.slot3.audioSource1);
-							if(running && !sourceSteps.audioSource.isPlaying)
+							if(hasRunningSound && !sourceSteps.audioSource.isPlaying)
 							{
 								sourceSteps.audioSource.Play();
 							}
