@@ -44,7 +44,7 @@ public class EnemyCombatSequence : MonoBehaviour
 
             if (LangConfig.instance != null)
             {
-                // Si lang config et prÃ©sente, on l'utilise
+                // Si lang config et présente, on l'utilise
                 combat.m_duration.setExternData(LangConfig.instance.currentFloatData);
                 combat.m_delay.setExternData(LangConfig.instance.currentFloatData);
 				combat.m_stepDelay.setExternData(LangConfig.instance.currentFloatData);
