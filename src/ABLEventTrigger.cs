@@ -30,7 +30,7 @@ public class ABLEventTrigger : MonoBehaviour
 
 
             item.delay = item.m_delay;
-            item.forceClîp = item.m_forceClip.audioClip;
+            item.forceClip = item.m_forceClip.audioClip;
         }
 
         if (doOnCheckpointUnlock && checkpoint != null)
@@ -128,8 +128,8 @@ public class ABLEventTrigger : MonoBehaviour
                         source = cgo.GetComponent<AudioSource>();
                         if (source == null)
                             break;
-                        if (triggerItem.forceClîp != null)
-                            source.clip = triggerItem.forceClîp;
+                        if (triggerItem.forceClip != null)
+                            source.clip = triggerItem.forceClip;
                         source.Play();
                         break;
                     case ABLEventTriggerItemType.StopPlayLoppeAudioObject:
@@ -137,8 +137,8 @@ public class ABLEventTrigger : MonoBehaviour
                         source = cgo.GetComponent<AudioSource>();
                         if (source == null)
                             break;
-                        if (triggerItem.forceClîp != null)
-                            source.clip = triggerItem.forceClîp;
+                        if (triggerItem.forceClip != null)
+                            source.clip = triggerItem.forceClip;
                         source.loop = true;
                         source.Play();
                         break;
@@ -198,8 +198,8 @@ public class ABLEventTrigger : MonoBehaviour
                 {
                     source.loop = false;
 
-                    if (triggerItem.forceClîp != null)
-                        source.clip = triggerItem.forceClîp;
+                    if (triggerItem.forceClip != null)
+                        source.clip = triggerItem.forceClip;
 
                     source.Play();
                 }
@@ -209,8 +209,8 @@ public class ABLEventTrigger : MonoBehaviour
                 AudioSource source2 = go.GetComponent<AudioSource>();
                 if (source2 != null)
                 {
-                    if (triggerItem.forceClîp != null)
-                        source2.clip = triggerItem.forceClîp;
+                    if (triggerItem.forceClip != null)
+                        source2.clip = triggerItem.forceClip;
 
                     source2.loop = true;
                     source2.Play();
@@ -268,7 +268,7 @@ public class ABLEventTriggerItem
     public bool infiniteRetrigger;
     public int retriggerCount;
 
-    public AudioClip forceClîp;
+    public AudioClip forceClip;
 
     [SerializeField]
     public ExternAudioClip m_forceClip;
